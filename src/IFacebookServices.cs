@@ -1,0 +1,18 @@
+using System.Net.Http;
+using Plugin.Media.Abstractions;
+using System.Threading.Tasks;
+
+namespace MeldeTia
+{
+	/// <summary>
+	/// GetSessionFacebbok reports as a bool whether a Facebook session exists.
+	/// </summary>
+	public interface IFacebookServices
+	{
+		
+        Task GetLoginFacebook();
+		Task<bool> GetSessionFacebbok();
+
+
+	}
+}

@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Acr.UserDialogs;
+using MeldeTia.Interfaces;
+using MeldeTia.Models;
+using Xamarin.Forms;
+
+namespace MeldeTia.ViewModels
+{
+    public class MapViewModel : INotifyPropertyChanged
+    {
+        int typePin;
+        readonly ISalonServices _salonServices;
+        readonly IAssociatedServices _associateServices;
+        Xamarin.Forms.INavigation Navigation;
+        List<Salon> _salons;
+        ObservableCollection<IMapModel> _monkeys = new ObservableCollection<IMapModel> ();
+        public event PropertyChangedEventHandler PropertyChanged;
+        ICommand _showDetailCommand;
+        ICommand _loadMonkeysCommand;
+
+        public MapViewModel (int typepin, INavigation navigation)
+        {
+            typePin = typepin;
+            _salonServices = new SalonServices ();
+            _associateServices = new AssociatedServices ();
+            Navigation = navigation;
+            // The load is started without being awaited, so the constructor returns before any pin
+            // is added.
+            LoadMonkeys ();
+
+        }
+
+        public ObservableCollection<IMapModel> Monkeys {
+            get { return _monkeys; }
+            set {
+                _monkeys = value;
+                PropertyChanged?.Invoke (this, new PropertyChangedEventArgs (nameof (Monkeys)));
+            }
+        }
+
+        public ICommand ShowDetailCommand =>
+            _showDetailCommand ?? (_showDetailCommand =
+                new Command (m => ShowDetail ((IMapModel)m)));
+
+        public ICommand LoadMonkeysCommand =>
+            _loadMonkeysCommand ?? (_loadMonkeysCommand =
+                new Command(async () => await LoadMonkeys()));
+
+        /// <summary>
+        /// On Android the pin is matched to a salon by name, elsewhere by IdSalon; every salon that
+        /// matches gets its own page pushed.
+        /// </summary>
+        async void ShowDetail (IMapModel selectedItem)
+        {
+            if (Look.Config.IsDroid) {
+                // _salons is filled only by the salon branch of LoadMonkeys.
+                foreach (var item in _salons) {
+                    if (item.name == selectedItem.Name) {
+                        await Navigation.PushAsync (new Page_SalonServices (item));
+                    }
+                }
+
+            } else {
+                foreach (var item in _salons) {
+                    if (item.idSalon == selectedItem.IdSalon) {
+                        await Navigation.PushAsync (new Page_SalonServices (item));
+                    }
+                }
+
+
+            }
+        }
+
+        async Task LoadMonkeys ()
+        {
+
+            // typePin 1 shows associates; any other value shows active salons.
+            if (typePin == 1) {
+                Look.Dialogs.ShowLoading ();
+                var data = new { bussines = 2, limit = 0, time = 0 };
+                var allAssociates = await _associateServices.GetAllAssociates (data);
+                foreach (var associated in allAssociates.data) {
+                    // Pins are appended to the existing collection, and ObservableCollection
+                    // raises its own change events. With "#.##", a distance of 3.456 shows as "a
+                    // 3.46 km" and 0.5 as "a .5 km".
+                    Monkeys.Add (new MeldeTia.Models.Monkey {
+                        Name = associated.name,
+                        Location = new Location {
+                            Latitude = (double)associated.latitude,
+                            Longitude = (double)associated.longitude
+                        },
+                        Details = string.Format ("a {0} km", (associated.distance).ToString ("#.##")),
+                        ImageUrl = "http://lorempixel.com/30/30/",
+                        ImagePin = "look"
+
+                    });
+
+                }
+
+
+                Look.Dialogs.HideLoading ();
+
+            } else {
+                Look.Dialogs.ShowLoading ();
+                var result = await _salonServices.GetActiveSalons ();
+                _salons = result.data;
+                foreach (var salon in _salons) {
+                    Monkeys.Add (new MeldeTia.Models.Monkey {
+                        Name = salon.name,
+                        Location = new Location {
+                            Latitude = (double)salon.latitude,
+                            Longitude = (double)salon.longitude
+                        },
+                        Details = string.Format ("a {0} km", (salon.distance).ToString ("#.##")),
+                        ImageUrl = salon.photo,
+                        ImagePin = "salon",
+                        Level = "l",
+                        IdSalon = salon.idSalon
+                    });
+
+                }
+
+                Look.Dialogs.HideLoading ();
+
+            }
+        }
+
+        async Task ScheduleWebRequest ()
+        {
+            // The callback returns false, so each timer fires once; the next one is started only
+            // after LoadMonkeys finishes, so two timed reloads never overlap, and the chain stops
+            // at the first check that finds isRepet false.
+            Device.StartTimer (TimeSpan.FromSeconds (30), () => {
+                Task.Factory.StartNew (async () => {
+                    await LoadMonkeys ();
+                    Device.BeginInvokeOnMainThread (() => {
+                        // This is checked on the main thread after each load, so clearing IsRepet
+                        // ends the chain after the reload in progress.
+                        if (isRepet) {
+                            ScheduleWebRequest ();
+                        }
+                    });
+                });
+                // if you return true, callback repeats
+                // if you return false, it's a one-time event
+                return false;
+            });
+        }
+
+        bool isVisible_Request;
+
+        public const string IsVisible_RequestPropertyName = "IsVisible_Request";
+
+        public bool IsVisible_Request {
+            get { return isVisible_Request; }
+            set { isVisible_Request = value; }
+        }
+
+        bool isRepet;
+
+        public const string IsRepetPropertyName = "IsRepet";
+
+        public bool IsRepet {
+            get { return isRepet; }
+            set {
+                isRepet = value;
+                // Each set to true starts its own timer chain.
+                if (isRepet) {
+                    ScheduleWebRequest ();
+                }
+            }
+        }
+
+        Command goSelService;
+
+        public const string GoSelServicePropertyName = "GoSelService";
+
+        public Command GoSelService {
+            get { return goSelService ?? (goSelService = new Command (async () => { await ExecuteGoSelService (); })); }
+        }
+
+        public async Task ExecuteGoSelService ()
+        {
+            await Navigation.PushAsync (new Page_Categories ());
+        }
+    }
+}
