@@ -30,7 +30,7 @@ namespace MeldeTia
             var content = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
             try
             {
-                HttpResponseMessage respuesta = await GetCustomHttpClient().PostAsync(AssociatedUrl.loginAssociated, content);
+                HttpResponseMessage respuesta = await GetCustomHttpClient().PostAsync(ApiAddress.Resolve(AssociatedUrl.loginAssociated), content);
 
                 if (respuesta.IsSuccessStatusCode)
                 {
@@ -61,7 +61,7 @@ namespace MeldeTia
             var content = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
             try
             {
-                var respuesta = await GetCustomHttpClient().PostAsync(AssociatedUrl.getAssociated, content);
+                var respuesta = await GetCustomHttpClient().PostAsync(ApiAddress.Resolve(AssociatedUrl.getAssociated), content);
 
                 if (respuesta.IsSuccessStatusCode)
                 {
@@ -100,7 +100,7 @@ namespace MeldeTia
             var content = new StringContent(JsonConvert.SerializeObject(new { Look.Globals.POSITION.Latitude, Look.Globals.POSITION.Longitude  }), Encoding.UTF8, "application/json");
             try
             {
-                var respuesta = await GetCustomHttpClient().PostAsync(AssociatedUrl.getAssociatedDistanceAll, content);
+                var respuesta = await GetCustomHttpClient().PostAsync(ApiAddress.Resolve(AssociatedUrl.getAssociatedDistanceAll), content);
 
                 if (respuesta.IsSuccessStatusCode)
                 {
@@ -129,7 +129,7 @@ namespace MeldeTia
             try
             {
 
-                var respuesta = await GetCustomHttpClient().PostAsync(AssociatedUrl.getAssociatedDistance, content);
+                var respuesta = await GetCustomHttpClient().PostAsync(ApiAddress.Resolve(AssociatedUrl.getAssociatedDistance), content);
 
                 if (respuesta.IsSuccessStatusCode)
                 {
@@ -158,7 +158,7 @@ namespace MeldeTia
             var content = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
             try
             {
-                HttpResponseMessage response = await GetCustomHttpClient().PostAsync(AssociatedUrl.updateAssociated, content);
+                HttpResponseMessage response = await GetCustomHttpClient().PostAsync(ApiAddress.Resolve(AssociatedUrl.updateAssociated), content);
                 if (response.IsSuccessStatusCode)
                 {
                     string cont = await response.Content.ReadAsStringAsync();
@@ -194,7 +194,7 @@ namespace MeldeTia
             var content = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
             try
             {
-                var respuesta = await GetCustomHttpClient().PostAsync(AssociatedUrl.getAssociated, content);
+                var respuesta = await GetCustomHttpClient().PostAsync(ApiAddress.Resolve(AssociatedUrl.getAssociated), content);
 
                 if (respuesta.IsSuccessStatusCode)
                 {

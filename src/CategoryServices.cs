@@ -24,7 +24,7 @@ namespace MeldeTia
             try
             {
                 // The categories endpoint takes no query parameters.
-                Uri uri = new Uri(string.Format("{0}", "https://api.service.example/prod/Service/getCategories"));
+                Uri uri = new Uri(ApiAddress.Resolve(string.Format("{0}", "https://api.service.example/prod/Service/getCategories")));
                 var response = await GetCustomHttpClient().GetAsync(uri);
 
                 // On a non-success status the default result is returned as is, with no error code
@@ -58,7 +58,7 @@ namespace MeldeTia
             try
             {
                 // Example: idCat 5 gives "...getCategory?type=1&categoryId=5".
-                Uri uri = new Uri(string.Format("{0}?type=1&categoryId={1}", "https://api.service.example/prod/Service/getCategory", idCat));
+                Uri uri = new Uri(ApiAddress.Resolve(string.Format("{0}?type=1&categoryId={1}", "https://api.service.example/prod/Service/getCategory", idCat)));
                 var response = await GetCustomHttpClient().GetAsync(uri);
 
                 if (response.IsSuccessStatusCode)

@@ -18,7 +18,7 @@ namespace MeldeTia
             try
             {
                 // customId and status go into the query string as plain integers.
-                var uri = new Uri(string.Format("{0}?customId={1}&status={2}", Constants.apicardGetAll, customId, status));
+                var uri = new Uri(ApiAddress.Resolve(string.Format("{0}?customId={1}&status={2}", Constants.apicardGetAll, customId, status)));
 
                 HttpResponseMessage response = await GetCustomHttpClient().GetAsync(uri);
 
@@ -58,7 +58,7 @@ namespace MeldeTia
 
             try
             {
-                HttpResponseMessage response = await GetCustomHttpClient().PostAsync(Constants.apicardInsert, content);
+                HttpResponseMessage response = await GetCustomHttpClient().PostAsync(ApiAddress.Resolve(Constants.apicardInsert), content);
 
 
                 if (response.IsSuccessStatusCode)
@@ -88,7 +88,7 @@ namespace MeldeTia
 
             try
             {
-                HttpResponseMessage response = await GetCustomHttpClient().PostAsync(Constants.apicardUpdate, content);
+                HttpResponseMessage response = await GetCustomHttpClient().PostAsync(ApiAddress.Resolve(Constants.apicardUpdate), content);
 
 
                 if (response.IsSuccessStatusCode)

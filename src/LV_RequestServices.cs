@@ -26,6 +26,7 @@ namespace MeldeTia
 		public decimal cost { get; set; }
 
 		public string services { get; set;}
+		public int timeAprox { get; set; }
 	}
 
 	/// <summary>

@@ -3,7 +3,6 @@ using Acr.UserDialogs;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 
-using MeldeTia.Look;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 

@@ -13,7 +13,15 @@ namespace MeldeTia
         #region Variables
         StackLayout SL_Root;
         #endregion
-        public Page_Register()
+        public Page_Register() : this(null)
+        {
+        }
+
+        /// <summary>
+        /// With a Facebook profile the page signs that user up through VM_RegisterFaceBook, whose
+        /// property names are the same.
+        /// </summary>
+        public Page_Register(ProfileFacebook profile)
         {
             // The system navigation bar is hidden, so the back image in the header is the only way
             // back from this page.
@@ -53,7 +61,7 @@ namespace MeldeTia
             // Command_Terms and Command_Register. A renamed property fails without an exception;
             // the control just stays empty or inert. The page's Navigation is passed in so the
             // view model can push and pop pages itself.
-            BindingContext = new VM_Register(Navigation);
+            BindingContext = profile == null ? (object)new VM_Register(Navigation) : new VM_RegisterFaceBook(Navigation, profile);
 
             BuildScreen(SL_Root);
 

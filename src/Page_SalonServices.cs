@@ -14,7 +14,6 @@ using Amazon.Runtime;
 using System.Net.Http;
 using Plugin.Media.Abstractions;
 using System.Net.Http.Headers;
-using Acr.UserDialogs.Interface;
 
 namespace MeldeTia
 {

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Acr.UserDialogs;
 using Xamarin.Forms.Maps;
-using MeldeTia.MapCustoms;
 using ImageCircle.Forms.Plugin.Abstractions;
 
 namespace MeldeTia

@@ -1,13 +1,11 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
-using Plugin.DeviceInfo;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Plugin.Media.Abstractions;
 using Look;
 using SQLite;
 using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Acr.UserDialogs;
 using Newtonsoft.Json;
 

@@ -35,7 +35,7 @@ namespace MeldeTia
             {
                 var httpClient = GetCustomHttpClient();
 
-                var message = await httpClient.PostAsync("https://reset-api.example/prod/User/recoverPwdUser", content);
+                var message = await httpClient.PostAsync(ApiAddress.Resolve("https://reset-api.example/prod/User/recoverPwdUser"), content);
                 if (message.IsSuccessStatusCode)
                 {
                     string info = await message.Content.ReadAsStringAsync();

@@ -56,6 +56,14 @@ namespace MeldeTia
 	public class Persistents
 	{
 		/// <summary>
+		/// The login types: the salon's login is type 0.
+		/// </summary>
+		public enum Type_User
+		{
+			Peluquero = 0
+		}
+
+		/// <summary>
 		/// Created once per app run when Persistents is first used; the connection stays open for
 		/// the process.
 		/// </summary>

@@ -1,4 +1,3 @@
-using Plugin.DeviceInfo;
 using Newtonsoft.Json;
 
 namespace MeldeTia

@@ -15,7 +15,7 @@ namespace MeldeTia
 		{
 			var res = new OperResult<List<HistoricItem>>();
 			try {
-				var uri = new Uri(string.Format("{0}?customId={1}", "https://services.example/prod/Service/history", idCustom));
+				var uri = new Uri(ApiAddress.Resolve(string.Format("{0}?customId={1}", "https://services.example/prod/Service/history", idCustom)));
 
 				HttpResponseMessage response;
 				response = await GetCustomHttpClient().GetAsync(uri);
@@ -44,7 +44,7 @@ namespace MeldeTia
 			var res = new OperResult<List<HistoricItem>>();
 			try {
 				// This one calls the dev path while the other two call prod.
-				var uri = new Uri(string.Format("{0}?idAssociated={1}", "https://services.example/dev/Service/historyAssociated", idAssociated));
+				var uri = new Uri(ApiAddress.Resolve(string.Format("{0}?idAssociated={1}", "https://services.example/dev/Service/historyAssociated", idAssociated)));
 
 				HttpResponseMessage response;
 				response = await GetCustomHttpClient().GetAsync(uri);
@@ -66,7 +66,7 @@ namespace MeldeTia
 		public async Task<OperResult<List<HistoricItem>>> GetHistorySalon(int idSalon) {
 			var res = new OperResult<List<HistoricItem>>();
 			try {
-				var uri = new Uri(string.Format("{0}?idSalon={1}", "https://services.example/prod/Service/historySalon", idSalon));
+				var uri = new Uri(ApiAddress.Resolve(string.Format("{0}?idSalon={1}", "https://services.example/prod/Service/historySalon", idSalon)));
 
 				HttpResponseMessage response;
 				response = await GetCustomHttpClient().GetAsync(uri);

@@ -25,7 +25,7 @@ namespace MeldeTia
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync("https://api.services.example/dev/Service/insertTransaction", w);
+                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/dev/Service/insertTransaction"), w);
 
                 // A non-success status neither throws nor sets an error code here, so the caller
                 // gets the freshly constructed result with its default fields.
@@ -60,7 +60,7 @@ namespace MeldeTia
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync("https://api.services.example/dev/Service/insertTransaction", w);
+                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/dev/Service/insertTransaction"), w);
 
                 if (respose.IsSuccessStatusCode)
                 {
@@ -92,7 +92,7 @@ namespace MeldeTia
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync("https://api.services.example/prod/Service/getTransaction", w);
+                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Service/getTransaction"), w);
 
                 if (respose.IsSuccessStatusCode)
                 {
@@ -119,7 +119,7 @@ namespace MeldeTia
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync("https://api.services.example/prod/Service/updateTransaction", w);
+                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Service/updateTransaction"), w);
 
                 if (respose.IsSuccessStatusCode)
                 {
@@ -149,7 +149,7 @@ namespace MeldeTia
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync("https://api.services.example/prod/Common/pushNotification", w);
+                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Common/pushNotification"), w);
 
                 if (respose.IsSuccessStatusCode)
                 {
@@ -180,7 +180,7 @@ namespace MeldeTia
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync("https://api.services.example/prod/Common/sendSMS", w);
+                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Common/sendSMS"), w);
 
                 if (respose.IsSuccessStatusCode)
                 {

@@ -17,7 +17,7 @@ namespace MeldeTia
             try
             {
                 HttpClient client = GetCustomHttpClient();
-                var response = await client.PostAsync("https://users-api.example/prod/User/login", content);
+                var response = await client.PostAsync(ApiAddress.Resolve("https://users-api.example/prod/User/login"), content);
 
                 // On a non-success status the result stays a fresh envelope with codigo 0 and null
                 // mensaje and data.
@@ -50,7 +50,7 @@ namespace MeldeTia
             try
             {
                 HttpClient client = GetCustomHttpClient();
-                var response = await client.PostAsync("https://users-api.example/prod/User/registerClient", content);
+                var response = await client.PostAsync(ApiAddress.Resolve("https://users-api.example/prod/User/registerClient"), content);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -78,7 +78,7 @@ namespace MeldeTia
             try
             {
                 HttpClient client = GetCustomHttpClient();
-                var response = await client.PostAsync("https://users-api.example/prod/User/updateCustom", content);
+                var response = await client.PostAsync(ApiAddress.Resolve("https://users-api.example/prod/User/updateCustom"), content);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -104,7 +104,7 @@ namespace MeldeTia
                 HttpClient client = GetCustomHttpClient();
                 // type and customId are plain integers, so they need no URL escaping; for example
                 // 1 and 42 give "?type=1&customId=42".
-                var parametersUri = new Uri(string.Format("{0}?type={1}&customId={2}", "https://users-api.example/prod/User/getCustomers", type, customId));
+                var parametersUri = new Uri(ApiAddress.Resolve(string.Format("{0}?type={1}&customId={2}", "https://users-api.example/prod/User/getCustomers", type, customId)));
                 var response = await client.GetAsync(parametersUri);
 
                 if (response.IsSuccessStatusCode)

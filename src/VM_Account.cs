@@ -22,6 +22,10 @@ namespace MeldeTia
         private readonly IAssociatedServices _assServices;
         private readonly ISalonServices _salonervices;
         TransferUtility transferUtility;
+        /// <summary>
+        /// The menu of the flyout on screen, which shows the same photo; RootPage sets it.
+        /// </summary>
+        public static VM_MenuPage VMmenu;
         string urlPhoto;
 
         #region Events

@@ -1,4 +1,3 @@
-using Plugin.DeviceInfo;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -5,11 +5,10 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
-using MeldeTia.Properties;
 using Newtonsoft.Json;
-using Plugin.DeviceInfo;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Look;
 
 #endregion
 

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using MeldeTia.Globals;
-using MeldeTia.Model;
 using Xamarin.Forms;
 
 

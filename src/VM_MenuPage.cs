@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using MeldeTia.Model;
-using MeldeTia.Pagination;
-using MeldeTia.Globals;
 
 using Plugin.Media.Abstractions;
 

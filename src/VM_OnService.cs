@@ -6,6 +6,7 @@ using Xamarin.Forms.Maps;
 using Acr.UserDialogs;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
+using Look;
 
 namespace MeldeTia
 {

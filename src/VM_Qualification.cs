@@ -12,8 +12,6 @@ using Plugin.Media.Abstractions;
 using ImageCircle.Forms.Plugin.Abstractions;
 
 using System.Net.Http;
-using Amazon.SimpleNotificationService;
-using E = MeldeTia.Entities;
 
 using Amazon.Runtime;
 using Amazon.S3;

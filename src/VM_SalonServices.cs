@@ -1,9 +1,6 @@
 using System;
-using MeldeTia.CrossPlatform.DataBase;
 using System.Collections.Generic;
-using MeldeTia.Plugins.Abstractions;
 using Xamarin.Forms;
-using MeldeTia.Views;
 using System.Linq;
 
 namespace MeldeTia

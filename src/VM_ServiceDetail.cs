@@ -1,7 +1,6 @@
 using Acr.UserDialogs;
 using ImageCircle.Forms.Plugin.Abstractions;
 using Newtonsoft.Json;
-using Plugin.DeviceInfo;
 using Plugin.Geolocator.Abstractions;
 using Plugin.Media.Abstractions;
 using Plugin.Vibrate;

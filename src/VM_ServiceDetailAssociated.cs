@@ -5,7 +5,6 @@ namespace MeldeTia
 	using System.ComponentModel;
 	using System.Threading.Tasks;
 	using Acr.UserDialogs;
-	using Plugin.DeviceInfo;
 	using Plugin.Geolocator;
 	using Plugin.Geolocator.Abstractions;
 	using Plugin.Vibrate;
@@ -583,7 +582,7 @@ namespace MeldeTia
 		/// </summary>
 		async Task ExecuteCommandRefresh()
 		{
-			if (this._customerSel.id == 0)
+			if (this._customerSel.idCustom == 0)
 			{
 				return;
 			}

@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using Plugin.DeviceInfo;
 using Plugin.Geolocator;
 using Plugin.Vibrate;
 using System;

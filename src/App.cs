@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using Xamarin.Forms;
+
+namespace MeldeTia
+{
+    /// <summary>
+    /// The application: it opens on the welcome page and shows, one at a time, the service
+    /// requests that reach this phone.
+    /// </summary>
+    public class App : Application
+    {
+        /// <summary>
+        /// The screen's size, set by the platform before the App is made.
+        /// </summary>
+        public static int ScreenWidth;
+        public static int ScreenHeight;
+
+        public static ISocketServices socket;
+
+        public static INavigation INavPage;
+
+        readonly Queue<ServiceRequest> notificationQueue = new Queue<ServiceRequest>();
+
+        bool showingNotification;
+
+        public App()
+        {
+            DependencyService.Register<IHelperServices, HelperServices>();
+            socket = DependencyService.Get<ISocketServices>();
+
+            MainPage = new NavigationPage(new Page_Main());
+        }
+
+        /// <summary>
+        /// Called by the platform when a service request reaches this phone: it is shown at once
+        /// when no other one is on screen, else it waits its turn.
+        /// </summary>
+        public void ReceiveNotificationService(ServiceRequest request)
+        {
+            notificationQueue.Enqueue(request);
+            if (!showingNotification)
+                ShowNextNotification();
+        }
+
+        /// <summary>
+        /// Done with the request on screen: the next one is shown or, with none left, the menu.
+        /// </summary>
+        public void dequeueNotificationService(bool animated)
+        {
+            showingNotification = false;
+            if (notificationQueue.Count > 0)
+                ShowNextNotification();
+            else
+                MainPage = new RootPage();
+        }
+
+        /// <summary>
+        /// Drops the requests still waiting.
+        /// </summary>
+        public void clearQueue()
+        {
+            notificationQueue.Clear();
+        }
+
+        void ShowNextNotification()
+        {
+            showingNotification = true;
+            MainPage = new NavigationPage(new Page_ServiceRequest(notificationQueue.Dequeue()));
+        }
+    }
+}
