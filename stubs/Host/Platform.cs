@@ -59,7 +59,7 @@ namespace MeldeTia.Host
             return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage on this platform");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore(Path.Combine(new SqliteServices().DirectoryDB, "store"));
 
         public void OpenUriAction(Uri uri) => Console.WriteLine("(opening " + uri + ")");
 
@@ -99,6 +99,34 @@ namespace MeldeTia.Host
             timer = new Timer(_ => loop.Add(() => SendSignals(16)), null, 16, 16);
 
         protected override void DisableTimer() => timer?.Dispose();
+    }
+
+    /// <summary>The app's own storage (the image cache), a folder beside its database.</summary>
+    class AppStore : IIsolatedStorageFile
+    {
+        readonly string root;
+
+        public AppStore(string root)
+        {
+            this.root = root;
+            Directory.CreateDirectory(root);
+        }
+
+        string Full(string path) => Path.Combine(root, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) =>
+            Task.FromResult<Stream>(File.Open(Full(path), mode, access));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(File.Open(Full(path), mode, access, share));
     }
 
     class PhoneInfo : DeviceInfo
