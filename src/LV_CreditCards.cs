@@ -170,9 +170,14 @@ namespace MeldeTia
             /// <summary>
             /// Receives the cardId captured at binding time, or 0 if none was bound.
             /// </summary>
-            public void DeleteCreditCard(int idCard)
+            public async void DeleteCreditCard(int idCard)
             {
-                
+                // The card is deactivated (status 1), so the active list (status 0) leaves it out;
+                // the list this cell sits in then shows that list again.
+                ICredtCardServices cards = new CredtCardServices();
+                var result = await cards.UpdaterCard(new { cardId = idCard, status = 1 });
+                if (result.codigo == 0 && Parent is ListView list)
+                    list.ItemsSource = (await cards.GetAllCreditCards(Look.Globals.IDCUSTOMER, 0)).data;
             }
         }
     }

@@ -17,7 +17,10 @@ namespace MeldeTia.Tests
         readonly StringBuilder output = new StringBuilder();
         int mark;
 
-        public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "meldetia-" + Guid.NewGuid().ToString("N"));
+        public string DataFolder { get; private set; } = Path.Combine(Path.GetTempPath(), "meldetia-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>Whether the data folder goes with the phone; one given in the settings stays.</summary>
+        public bool KeepsData { get; set; }
 
         public Phone(int apiPort, params (string name, string value)[] settings)
         {
@@ -34,6 +37,7 @@ namespace MeldeTia.Tests
             start.Environment["MELDETIA_DATA"] = DataFolder;
             foreach (var (name, value) in settings)
                 start.Environment[name] = value;
+            DataFolder = start.Environment["MELDETIA_DATA"];
             process = Process.Start(start);
             process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
             process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
@@ -77,7 +81,7 @@ namespace MeldeTia.Tests
             catch (Exception)
             {
             }
-            if (Directory.Exists(DataFolder))
+            if (!KeepsData && Directory.Exists(DataFolder))
                 Directory.Delete(DataFolder, true);
         }
     }

@@ -1,0 +1,36 @@
+using System.Linq;
+using Xunit;
+
+namespace MeldeTia.Tests
+{
+    /// <summary>A customer's request reaching an associate or a salon, and its answer.</summary>
+    public class RequestTests
+    {
+        const string Near = "19.4326,-99.1332";
+
+        /// <summary>The customer picks two hair services, adds a card and requests them.</summary>
+        static Phone Request(Backend backend, string email)
+        {
+            var customer = backend.Customer(email, ("MELDETIA_GPS", Near));
+            customer.Do("tap Cabello").Expect("row: Free | Tinte").Do("tap 1").Do("tap 2").Do("tap ico_gl_btn_solicita").Expect("Pagar Servicio")
+                    .Do("tap Agregar nueva tarjeta").Expect("entry: CVV")
+                    .Do("type Nombre Eva Mora").Do("type Tarjeta 4111111111111111").Do("type Año 27").Do("type Mes 08").Do("type CVV 123")
+                    .Do("tap Registrar Tarjeta").Expect("row: **** **** **** 1111")
+                    .Do("tap 1111").Do("tap Solicitar Servicios");
+            return customer;
+        }
+
+        [Fact]
+        public void An_active_associate_accepts_a_customers_request()
+        {
+            using var backend = new Backend();
+            using var ana = backend.Staff("ana@asociados.example", "ana123", ("MELDETIA_GPS", "19.4330,-99.1350"));
+            ana.Do("tap ico_gl_inactivated").Expect("label: Activo");
+            using var customer = Request(backend, "eva@mail.example");
+            ana.Expect("Corte de cabello", 40).Expect("600").Expect("120");
+            ana.Do("tap Aceptar").Expect("alert: Exito");
+            customer.Expect("Exito", 30);
+            Assert.Equal(2, backend.Api.Store.transactions.Single().status);
+        }
+    }
+}
