@@ -54,6 +54,9 @@ namespace MeldeTia
 				HorizontalOptions = LayoutOptions.Center
 			};
 			profileImage.SetBinding(Image.SourceProperty, "Source_Photo");
+			var tapPhoto = new TapGestureRecognizer();
+			tapPhoto.SetBinding(TapGestureRecognizer.CommandProperty, VM_Account.Command_CameraPropertyName);
+			profileImage.GestureRecognizers.Add(tapPhoto);
 
 			// X centres the 80-wide photo once, at construction, from App.ScreenWidth. For
 			// example, a 360-wide screen gives 360/2 - 40 = 140. Y = 50 keeps it inside the

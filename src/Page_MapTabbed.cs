@@ -9,7 +9,8 @@ namespace MeldeTia
         /// </summary>
         public Page_MapTabbed()
         {
-          
+            Children.Add(new Page_MapSalons());
+            Children.Add(new Page_MapFrelancers());
 
             Title = "Buscar Profesionales";
             BarBackgroundColor = Look.Colors.White;

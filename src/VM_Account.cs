@@ -218,7 +218,12 @@ namespace MeldeTia
 
                 // A USRTYPE of 0 loads the salon record. Every other value takes the associate
                 // path.
-                if (Globals.USRTYPE == 0)
+                if (Globals.IDCUSTOMER != 0)
+                {
+                    // A customer's own record, as the fiscal data page reads it.
+                    _user = await _userServices.GetUser(1, Globals.IDCUSTOMER);
+                }
+                else if (Globals.USRTYPE == 0)
                 {
                     var ResSalon = await _salonervices.GetSalon(Globals.IDSALON);
                     _user.name = ResSalon.data.name;
@@ -405,7 +410,9 @@ namespace MeldeTia
             string _secretAccessKeyId = "YOUR_AWS_SECRET_ACCESS_KEY";
             string NameBucket = "meldetia-customers-photos";
 
-            var s3Client = new AmazonS3Client(new Amazon.Runtime.BasicAWSCredentials(_accessKeyId, _secretAccessKeyId), RegionEndpoint.USEast1);
+            var s3Client = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MELDETIA_API"))
+                ? new AmazonS3Client(new Amazon.Runtime.BasicAWSCredentials(_accessKeyId, _secretAccessKeyId), RegionEndpoint.USEast1)
+                : new AmazonS3Client(new Amazon.Runtime.BasicAWSCredentials(_accessKeyId, _secretAccessKeyId), new AmazonS3Config { ServiceURL = Environment.GetEnvironmentVariable("MELDETIA_API"), ForcePathStyle = true });
 
             this.transferUtility = new TransferUtility(s3Client);
 

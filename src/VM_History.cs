@@ -62,7 +62,11 @@ namespace MeldeTia
 			{
 				service_Seleted = value;
 
-				if (Globals.USRTYPE == 0)
+				if (Globals.IDCUSTOMER != 0)
+				{
+					Navigation.PushAsync(new Page_ServiceDetail(service_Seleted));
+				}
+				else if (Globals.USRTYPE == 0)
 				{
 					Navigation.PushAsync(new Page_ServiceDetailSalon(service_Seleted));
 				}
@@ -111,7 +115,16 @@ namespace MeldeTia
 			Dialogs.ShowLoading();
 			try
 			{
-				if (Globals.USRTYPE == 0)
+				if (Globals.IDCUSTOMER != 0)
+				{
+					// A customer's own requests.
+					OperResult<List<HistoricItem>> res = await _servServices.GetHistory(Globals.IDCUSTOMER);
+					source_ListServices = res.data;
+					OnPropertyChanged(Source_ListServicesPropertyName);
+					if (_navigateLastService && source_ListServices.Count > 0)
+						await NavigateLastService();
+				}
+				else if (Globals.USRTYPE == 0)
 				{
 					OperResult<List<HistoricItem>>  res = await _servServices.GetHistorySalon(Globals.IDSALON);
 					source_ListServices = res.data;

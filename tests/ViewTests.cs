@@ -66,5 +66,87 @@ namespace MeldeTia.Tests
             using var again = backend.Phone(("MELDETIA_DATA", folder));
             again.Do("tap copy_login").Expect("entry: Usuario: ana@asociados.example").Expect("entry: Contraseña: ******");
         }
+    
+        [Fact]
+        public void Reset_the_password_by_phone()
+        {
+            using var backend = new Backend();
+            backend.Api.Store.customers.Add(new User { idCustom = 1, phone = "5553000001", email = "eva@mail.example" });
+            using var phone = backend.Phone();
+            phone.Do("tap copy_login").Do("tap ¿Olvidaste tu contraseña?").Expect("entry: Telefono")
+                 .Do("type Telefono abc").Do("tap Enviar").Expect("alert: Formato Invalido").Do("yes")
+                 .Do("type Telefono 5553000001").Do("tap Enviar").Expect("label: Reenviar");
+            Assert.Equal("5553000001", backend.Api.Store.sms.Single().phone);
+        }
+
+        [Fact]
+        public void At_most_two_services_of_a_category()
+        {
+            using var backend = new Backend();
+            using var phone = backend.Customer("eva@mail.example");
+            phone.Do("tap Cabello").Expect("row: Free | Lavado").Do("tap 1").Do("tap 2").Do("tap 3").Do("tap ico_gl_btn_solicita")
+                 .Expect("alert: Mensaje: Por favor, seleccione maximo 2 servicios.");
+        }
+
+        [Fact]
+        public void A_salon_from_the_map_to_its_services_and_the_pay_page()
+        {
+            using var backend = new Backend();
+            using var phone = backend.Customer("eva@mail.example");
+            phone.Do("menu").Do("tap Mapa").Expect("pin: Salón Roma")
+                 .Do("tap Salón Roma").Expect("row: Peinado").Do("tap Peinado").Expect("image:")
+                 .Do("tap ico_gl_btn_solicita").Expect("== Pagar Servicio ==").Expect("label: Peinado");
+        }
+
+        [Fact]
+        public void Cards_are_checked_added_and_deleted()
+        {
+            using var backend = new Backend();
+            using var phone = backend.Customer("eva@mail.example");
+            phone.Do("menu").Do("tap Mi cuenta").Do("tap Pago").Expect("entry: CVV")
+                 .Do("type Nombre Eva Mora").Do("type Tarjeta 4111111111111112").Do("type Año 27").Do("type Mes 08").Do("type CVV 123")
+                 .Do("tap Registrar Tarjeta").Expect("alert:").Do("yes");
+            Assert.Empty(backend.Api.Store.cards);
+            phone.Do("type Nombre Eva Mora").Do("type Tarjeta 4111111111111111").Do("type Año 27").Do("type Mes 08").Do("type CVV 123")
+                 .Do("tap Registrar Tarjeta").Expect("row: **** **** **** 1111").Do("tap card_delete").Expect("tab: Pago");
+            Assert.DoesNotContain("row: ****", phone.Do("wait 2").Since);
+            Assert.Equal(1, backend.Api.Store.cards.Single().status);
+        }
+
+        [Fact]
+        public void Fiscal_data_are_saved()
+        {
+            using var backend = new Backend();
+            using var phone = backend.Customer("eva@mail.example");
+            phone.Do("menu").Do("tap Datos fiscales").Expect("entry: Calle")
+                 .Do("type Calle Madero").Do("type Colonia Centro").Do("type 8 06000").Do("tap Guardar Datos")
+                 .Expect("alert: Actualizacion Exitosa");
+            Assert.Equal("Madero", backend.Api.Store.customers.Single().street);
+        }
+
+        [Fact]
+        public void A_profile_photo_is_taken_and_uploaded()
+        {
+            using var backend = new Backend();
+            var photo = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllBytes(photo, new byte[] { 1, 2, 3, 4, 5 });
+            using var phone = backend.Customer("eva@mail.example", ("MELDETIA_CAMERA", photo));
+            phone.Do("menu").Do("tap Mi cuenta").Expect("entry: Correo: eva@mail.example").Do("tap 114.png");
+            for (int i = 0; i < 100 && backend.Api.Store.objects.Count == 0; i++)
+                System.Threading.Thread.Sleep(100);
+            var stored = Assert.Single(backend.Api.Store.objects);
+            Assert.StartsWith("meldetia-customers-photos/1-", stored.Key);
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, stored.Value);
+        }
+
+        [Fact]
+        public void Logging_out_returns_to_the_login()
+        {
+            using var backend = new Backend();
+            using var phone = backend.Staff("ana@asociados.example", "ana123", ("MELDETIA_GPS", "19.4330,-99.1350"));
+            phone.Do("tap ico_gl_inactivated").Expect("label: Activo");
+            phone.Do("menu").Do("tap Cerrar sesión").Expect("alert: Cancelar").Do("yes").Expect("button: Iniciar sesión");
+            Assert.Equal("0", backend.Api.Store.associates.First().availability);
+        }
     }
 }

@@ -45,10 +45,16 @@ namespace Acr.UserDialogs
             return page == null ? Task.CompletedTask : page.DisplayAlert(title, message, okText);
         }
 
-        public Task<bool> ConfirmAsync(string message, string title, string okText, string cancelText, CancellationToken? cancelToken)
+        public async Task<bool> ConfirmAsync(string message, string title, string okText, string cancelText, CancellationToken? cancelToken)
         {
             var page = PageOnScreen();
-            return page == null ? Task.FromResult(false) : page.DisplayAlert(title, message, okText, cancelText);
+            if (page == null)
+                return false;
+            if (cancelText != null)
+                return await page.DisplayAlert(title, message, okText, cancelText);
+            // With no cancel button the only answer is the OK one.
+            await page.DisplayAlert(title, message, okText);
+            return true;
         }
 
         static Page PageOnScreen()
