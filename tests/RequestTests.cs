@@ -32,5 +32,35 @@ namespace MeldeTia.Tests
             customer.Expect("Exito", 30);
             Assert.Equal(2, backend.Api.Store.transactions.Single().status);
         }
+    
+        [Fact]
+        public void The_salon_picks_an_associate_for_a_request_from_the_map()
+        {
+            using var backend = new Backend();
+            using var salon = backend.Staff("centro@salones.example", "salon123", ("MELDETIA_GPS", "19.4340,-99.1400"));
+            salon.Do("tap ico_gl_inactivated").Expect("label: Activo");
+            using var customer = backend.Customer("eva@mail.example", ("MELDETIA_GPS", Near));
+            customer.Do("menu").Do("tap Mapa").Expect("pin: Salón Centro").Do("tap Salón Centro").Expect("row: Corte de dama")
+                    .Do("tap Corte de dama").Do("tap ico_gl_btn_solicita").Expect("Pagar Servicio")
+                    .Do("tap Agregar nueva tarjeta").Expect("entry: CVV")
+                    .Do("type Nombre Eva Mora").Do("type Tarjeta 4111111111111111").Do("type Año 27").Do("type Mes 08").Do("type CVV 123")
+                    .Do("tap Registrar Tarjeta").Expect("row: **** **** **** 1111").Do("tap 1111").Do("tap Solicitar Servicios");
+            salon.Expect("Corte de dama", 40).Do("tap Aceptar").Expect("row: Ana").Do("tap Ana").Expect("alert: Exito");
+            customer.Expect("Exito", 30);
+            var transaction = backend.Api.Store.transactions.Single();
+            Assert.Equal((2, 1, 1), (transaction.status, transaction.idAssociated, transaction.idSalon));
+        }
+
+        [Fact]
+        public void A_rejected_request_shows_the_next_one_then_the_menu()
+        {
+            using var backend = new Backend();
+            using var ana = backend.Staff("ana@asociados.example", "ana123", ("MELDETIA_GPS", "19.4330,-99.1350"));
+            ana.Do("tap ico_gl_inactivated").Expect("label: Activo");
+            using var eva = Request(backend, "eva@mail.example");
+            using var leo = Request(backend, "leo@mail.example");
+            ana.Expect("Detalle Servicio", 40).Do("wait 2").Do("tap Rechazar").Expect("Detalle Servicio")
+               .Do("tap Rechazar").Expect("== Actividad ==");
+        }
     }
 }
