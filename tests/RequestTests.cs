@@ -9,7 +9,7 @@ namespace MeldeTia.Tests
         const string Near = "19.4326,-99.1332";
 
         /// <summary>The customer picks two hair services, adds a card and requests them.</summary>
-        static Phone Request(Backend backend, string email)
+        internal static Phone Request(Backend backend, string email)
         {
             var customer = backend.Customer(email, ("MELDETIA_GPS", Near));
             customer.Do("tap Cabello").Expect("row: Free | Tinte").Do("tap 1").Do("tap 2").Do("tap ico_gl_btn_solicita").Expect("Pagar Servicio")
