@@ -60,19 +60,17 @@ namespace MeldeTia.Host
         static void Print(bool always)
         {
             var next = Screen.Read(alerts.Take(1).Select(Describe));
-            var text = next.ToString();
-            if (text != printed)
+            var shown = next.Chain.Last();
+            var before = screen?.Chain.Last();
+            if (shown != before)
             {
-                if (screen != null && screen.Chain.Last() != next.Chain.Last())
-                {
-                    screen.Chain.Last().SendDisappearing();
-                    next.Chain.Last().SendAppearing();
-                }
-                else if (screen == null)
-                    next.Chain.Last().SendAppearing();
+                // A page coming on screen appears, as a renderer makes it; that may change it.
+                before?.SendDisappearing();
+                shown.SendAppearing();
+                next = Screen.Read(alerts.Take(1).Select(Describe));
             }
             screen = next;
-            text = Screen.Read(alerts.Take(1).Select(Describe)).ToString();
+            var text = next.ToString();
             if (always || text != printed)
                 Console.Write(text);
             printed = text;
