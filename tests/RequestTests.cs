@@ -34,6 +34,15 @@ namespace MeldeTia.Tests
         }
     
         [Fact]
+        public void A_request_nobody_accepts_ends_cancelled_after_the_second_search()
+        {
+            using var backend = new Backend();
+            using var customer = Request(backend, "eva@mail.example");
+            customer.Expect("no hay profesionales", 40);
+            Assert.Equal(7, backend.Api.Store.transactions.Single().status);
+        }
+
+        [Fact]
         public void The_salon_picks_an_associate_for_a_request_from_the_map()
         {
             using var backend = new Backend();
