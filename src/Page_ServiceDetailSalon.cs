@@ -509,12 +509,15 @@ namespace MeldeTia
 			// The cancel strip reuses "IsVisible_Options", so it is always shown or hidden
 			// together with the start/contact bar.
 			SL_Cancel.SetBinding(VisualElement.IsVisibleProperty, "IsVisible_Options");
+			SL_Body.Children.Add(SL_Cancel);
 
 			// Only the body scrolls. The status line added earlier stays fixed above it.
 			root.Children.Add(new ScrollView
 			{
 				Content = SL_Body
 			});
+			root.Children.Add(SL_Options);
+			root.Children.Add(SL_OptionsFin);
 		}
 	}
 }

@@ -24,12 +24,21 @@ namespace MeldeTia.Tests
             var (ana, eva) = Accepted(backend);
             using (ana) using (eva)
             {
-                ana.Do("tap Iniciar").Expect("alert: Exito").Do("yes").Expect("== Historial ==").Do("tap 1").Expect("label: Finalizar")
+                ana.Do("tap Contactar").Expect("(calling 5553000001)")
+                   .Do("tap Route").Expect("(opening http://maps.google.com/maps?q=loc:19.4326,-99.1332)")
+                   .Do("tap Iniciar").Expect("alert: Exito").Do("yes").Expect("== Historial ==").Do("tap 1").Expect("label: Finalizar");
+                // Another service of Ana's arrives meanwhile: the history reloads when she comes back to it.
+                lock (backend.Api.Store)
+                {
+                    var first = backend.Api.Store.transactions.Single();
+                    backend.Api.Store.transactions.Add(new Api.StoredTransaction { id = 2, idCustom = first.idCustom + 1, idAssociated = 1, status = 2, services = first.services });
+                }
+                ana.Do("back").Expect("Servicio No. | 2").Do("tap 2").Expect("label: Finalizar")
                    .Do("tap Finalizar").Expect("alert: Exito").Do("yes").Expect("== Historial ==");
-                Assert.Equal(4, backend.Api.Store.transactions.Single().status);
+                Assert.Equal(4, backend.Api.Store.transactions[0].status);
                 eva.Do("menu").Do("tap Historial").Expect("label: Finalizado", 20).Do("tap alifica").Expect("Calificar y Enviar")
                    .Do("tap star_gray").Do("tap Calificar y Enviar").Expect("alert:");
-                Assert.True(backend.Api.Store.transactions.Single().qualification > 0);
+                Assert.True(backend.Api.Store.transactions[0].qualification > 0);
             }
         }
 
@@ -41,9 +50,23 @@ namespace MeldeTia.Tests
             using (ana) using (eva)
             {
                 eva.Expect("label: Cancelar", 20);
-                eva.Do("tap Cancelar").Expect("alert:");
+                eva.Do("tap Contactar").Expect("(calling 5552000001)").Do("tap Cancelar").Expect("alert:");
                 Assert.Equal(5, backend.Api.Store.transactions.Single().status);
                 ana.Do("tap Iniciar").Expect("alert: Cancelado: El servicio ya ha sido cancelado.");
+            }
+        }
+
+        [Fact]
+        public void The_salon_cancels_a_service_and_the_customer_gets_an_sms()
+        {
+            using var backend = new Backend();
+            var (salon, eva) = RequestTests.SalonAccepts(backend);
+            using (salon) using (eva)
+            {
+                salon.Do("yes").Expect("== Actividad ==").Do("menu").Do("tap Historial").Expect("== Historial ==").Do("tap 1")
+                     .Expect("label: Cancelar").Do("tap Cancelar").Expect("alert: Éxito").Do("yes").Expect("== Historial ==");
+                Assert.Equal(8, backend.Api.Store.transactions.Single().status);
+                Assert.Equal("5553000001", backend.Api.Store.sms.Single().phone);
             }
         }
     }

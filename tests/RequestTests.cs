@@ -42,13 +42,12 @@ namespace MeldeTia.Tests
             Assert.Equal(7, backend.Api.Store.transactions.Single().status);
         }
 
-        [Fact]
-        public void The_salon_picks_an_associate_for_a_request_from_the_map()
+        /// <summary>The salon, active, gets Eva's request from the map and picks Ana for it.</summary>
+        internal static (Phone salon, Phone customer) SalonAccepts(Backend backend)
         {
-            using var backend = new Backend();
-            using var salon = backend.Staff("centro@salones.example", "salon123", ("MELDETIA_GPS", "19.4340,-99.1400"));
+            var salon = backend.Staff("centro@salones.example", "salon123", ("MELDETIA_GPS", "19.4340,-99.1400"));
             salon.Do("tap ico_gl_inactivated").Expect("label: Activo");
-            using var customer = backend.Customer("eva@mail.example", ("MELDETIA_GPS", Near));
+            var customer = backend.Customer("eva@mail.example", ("MELDETIA_GPS", Near));
             customer.Do("menu").Do("tap Mapa").Expect("pin: Salón Centro").Do("tap Salón Centro").Expect("row: Corte de dama")
                     .Do("tap Corte de dama").Do("tap ico_gl_btn_solicita").Expect("Pagar Servicio")
                     .Do("tap Agregar nueva tarjeta").Expect("entry: CVV")
@@ -56,6 +55,16 @@ namespace MeldeTia.Tests
                     .Do("tap Registrar Tarjeta").Expect("row: **** **** **** 1111").Do("tap 1111").Do("tap Solicitar Servicios");
             salon.Expect("Corte de dama", 40).Do("tap Aceptar").Expect("row: Ana").Do("tap Ana").Expect("alert: Exito");
             customer.Expect("Exito", 30);
+            return (salon, customer);
+        }
+
+        [Fact]
+        public void The_salon_picks_an_associate_for_a_request_from_the_map()
+        {
+            using var backend = new Backend();
+            var (salon, customer) = SalonAccepts(backend);
+            salon.Dispose();
+            customer.Dispose();
             var transaction = backend.Api.Store.transactions.Single();
             Assert.Equal((2, 1, 1), (transaction.status, transaction.idAssociated, transaction.idSalon));
         }
