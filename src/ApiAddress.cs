@@ -9,10 +9,22 @@ namespace MeldeTia
     /// </summary>
     public static class ApiAddress
     {
+        /// <summary>
+        /// The back end's base address from MELDETIA_API, or null when it is unset.
+        /// </summary>
+        public static string Base
+        {
+            get
+            {
+                var api = Environment.GetEnvironmentVariable("MELDETIA_API");
+                return string.IsNullOrEmpty(api) ? null : api;
+            }
+        }
+
         public static string Resolve(string address)
         {
-            var api = Environment.GetEnvironmentVariable("MELDETIA_API");
-            if (string.IsNullOrEmpty(api))
+            var api = Base;
+            if (api == null)
                 return address;
             return api.TrimEnd('/') + new Uri(address).PathAndQuery;
         }

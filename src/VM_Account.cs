@@ -410,9 +410,10 @@ namespace MeldeTia
             string _secretAccessKeyId = "YOUR_AWS_SECRET_ACCESS_KEY";
             string NameBucket = "meldetia-customers-photos";
 
-            var s3Client = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("MELDETIA_API"))
-                ? new AmazonS3Client(new Amazon.Runtime.BasicAWSCredentials(_accessKeyId, _secretAccessKeyId), RegionEndpoint.USEast1)
-                : new AmazonS3Client(new Amazon.Runtime.BasicAWSCredentials(_accessKeyId, _secretAccessKeyId), new AmazonS3Config { ServiceURL = Environment.GetEnvironmentVariable("MELDETIA_API"), ForcePathStyle = true });
+            var credentials = new Amazon.Runtime.BasicAWSCredentials(_accessKeyId, _secretAccessKeyId);
+            var s3Client = ApiAddress.Base == null
+                ? new AmazonS3Client(credentials, RegionEndpoint.USEast1)
+                : new AmazonS3Client(credentials, new AmazonS3Config { ServiceURL = ApiAddress.Base, ForcePathStyle = true });
 
             this.transferUtility = new TransferUtility(s3Client);
 

@@ -184,8 +184,8 @@ namespace MeldeTia.Host
                 Persistents.values.Token = "device-" + Guid.NewGuid().ToString("N");
                 Persistents.Save();
             }
-            var api = Environment.GetEnvironmentVariable("MELDETIA_API");
-            if (string.IsNullOrEmpty(api))
+            var api = ApiAddress.Base;
+            if (api == null)
                 return;
             var address = api.TrimEnd('/') + "/push/" + Persistents.values.Token;
             var thread = new Thread(() =>
