@@ -39,6 +39,18 @@ namespace MeldeTia.Tests
             return phone;
         }
 
+        /// <summary>An associate or the salon logs in at a position and switches himself active.</summary>
+        public Phone Active(string user, string pass, string gps)
+        {
+            var phone = Staff(user, pass, ("MELDETIA_GPS", gps));
+            phone.Do("tap ico_gl_inactivated").Expect("label: Activo");
+            return phone;
+        }
+
+        /// <summary>Types Eva's card with this number into the card form on screen.</summary>
+        public static Phone TypeCard(Phone phone, string number) =>
+            phone.Do("type Nombre Eva Mora").Do("type Tarjeta " + number).Do("type Año 27").Do("type Mes 08").Do("type CVV 123");
+
         public void Dispose() => Api.Dispose();
     }
 }

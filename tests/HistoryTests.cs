@@ -9,8 +9,7 @@ namespace MeldeTia.Tests
         /// <summary>Ana accepts Eva's request and is shown its detail.</summary>
         static (Phone ana, Phone eva) Accepted(Backend backend)
         {
-            var ana = backend.Staff("ana@asociados.example", "ana123", ("MELDETIA_GPS", "19.4330,-99.1350"));
-            ana.Do("tap ico_gl_inactivated").Expect("label: Activo");
+            var ana = backend.Active("ana@asociados.example", "ana123", "19.4330,-99.1350");
             var eva = RequestTests.Request(backend, "eva@mail.example");
             ana.Expect("Detalle Servicio", 40).Do("tap Aceptar").Expect("alert: Exito").Do("yes").Expect("Route", 20);
             eva.Expect("Exito", 30).Do("yes");

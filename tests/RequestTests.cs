@@ -12,20 +12,22 @@ namespace MeldeTia.Tests
         internal static Phone Request(Backend backend, string email)
         {
             var customer = backend.Customer(email, ("MELDETIA_GPS", Near));
-            customer.Do("tap Cabello").Expect("row: Free | Tinte").Do("tap 1").Do("tap 2").Do("tap ico_gl_btn_solicita").Expect("Pagar Servicio")
-                    .Do("tap Agregar nueva tarjeta").Expect("entry: CVV")
-                    .Do("type Nombre Eva Mora").Do("type Tarjeta 4111111111111111").Do("type Año 27").Do("type Mes 08").Do("type CVV 123")
-                    .Do("tap Registrar Tarjeta").Expect("row: **** **** **** 1111")
-                    .Do("tap 1111").Do("tap Solicitar Servicios");
-            return customer;
+            customer.Do("tap Cabello").Expect("row: Free | Tinte").Do("tap 1").Do("tap 2").Do("tap ico_gl_btn_solicita");
+            return PayWithNewCard(customer);
+        }
+
+        /// <summary>On the pay page: adds Eva's card, picks it and requests the services.</summary>
+        static Phone PayWithNewCard(Phone customer)
+        {
+            Backend.TypeCard(customer.Expect("Pagar Servicio").Do("tap Agregar nueva tarjeta").Expect("entry: CVV"), "4111111111111111");
+            return customer.Do("tap Registrar Tarjeta").Expect("row: **** **** **** 1111").Do("tap 1111").Do("tap Solicitar Servicios");
         }
 
         [Fact]
         public void An_active_associate_accepts_a_customers_request()
         {
             using var backend = new Backend();
-            using var ana = backend.Staff("ana@asociados.example", "ana123", ("MELDETIA_GPS", "19.4330,-99.1350"));
-            ana.Do("tap ico_gl_inactivated").Expect("label: Activo");
+            using var ana = backend.Active("ana@asociados.example", "ana123", "19.4330,-99.1350");
             using var customer = Request(backend, "eva@mail.example");
             ana.Expect("Corte de cabello", 40).Expect("600").Expect("120");
             ana.Do("tap Aceptar").Expect("alert: Exito");
@@ -45,14 +47,11 @@ namespace MeldeTia.Tests
         /// <summary>The salon, active, gets Eva's request from the map and picks Ana for it.</summary>
         internal static (Phone salon, Phone customer) SalonAccepts(Backend backend)
         {
-            var salon = backend.Staff("centro@salones.example", "salon123", ("MELDETIA_GPS", "19.4340,-99.1400"));
-            salon.Do("tap ico_gl_inactivated").Expect("label: Activo");
+            var salon = backend.Active("centro@salones.example", "salon123", "19.4340,-99.1400");
             var customer = backend.Customer("eva@mail.example", ("MELDETIA_GPS", Near));
             customer.Do("menu").Do("tap Mapa").Expect("pin: Salón Centro").Do("tap Salón Centro").Expect("row: Corte de dama")
-                    .Do("tap Corte de dama").Do("tap ico_gl_btn_solicita").Expect("Pagar Servicio")
-                    .Do("tap Agregar nueva tarjeta").Expect("entry: CVV")
-                    .Do("type Nombre Eva Mora").Do("type Tarjeta 4111111111111111").Do("type Año 27").Do("type Mes 08").Do("type CVV 123")
-                    .Do("tap Registrar Tarjeta").Expect("row: **** **** **** 1111").Do("tap 1111").Do("tap Solicitar Servicios");
+                    .Do("tap Corte de dama").Do("tap ico_gl_btn_solicita");
+            PayWithNewCard(customer);
             salon.Expect("Corte de dama", 40).Do("tap Aceptar").Expect("row: Ana").Do("tap Ana").Expect("alert: Exito");
             customer.Expect("Exito", 30);
             return (salon, customer);
@@ -73,8 +72,7 @@ namespace MeldeTia.Tests
         public void A_rejected_request_shows_the_next_one_then_the_menu()
         {
             using var backend = new Backend();
-            using var ana = backend.Staff("ana@asociados.example", "ana123", ("MELDETIA_GPS", "19.4330,-99.1350"));
-            ana.Do("tap ico_gl_inactivated").Expect("label: Activo");
+            using var ana = backend.Active("ana@asociados.example", "ana123", "19.4330,-99.1350");
             using var eva = Request(backend, "eva@mail.example");
             using var leo = Request(backend, "leo@mail.example");
             ana.Expect("Detalle Servicio", 40).Do("wait 2").Do("tap Rechazar").Expect("Detalle Servicio")

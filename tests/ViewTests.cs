@@ -103,12 +103,11 @@ namespace MeldeTia.Tests
         {
             using var backend = new Backend();
             using var phone = backend.Customer("eva@mail.example");
-            phone.Do("menu").Do("tap Mi cuenta").Do("tap Pago").Expect("entry: CVV")
-                 .Do("type Nombre Eva Mora").Do("type Tarjeta 4111111111111112").Do("type Año 27").Do("type Mes 08").Do("type CVV 123")
-                 .Do("tap Registrar Tarjeta").Expect("alert:").Do("yes");
+            Backend.TypeCard(phone.Do("menu").Do("tap Mi cuenta").Do("tap Pago").Expect("entry: CVV"), "4111111111111112")
+                   .Do("tap Registrar Tarjeta").Expect("alert:").Do("yes");
             Assert.Empty(backend.Api.Store.cards);
-            phone.Do("type Nombre Eva Mora").Do("type Tarjeta 4111111111111111").Do("type Año 27").Do("type Mes 08").Do("type CVV 123")
-                 .Do("tap Registrar Tarjeta").Expect("row: **** **** **** 1111").Do("tap card_delete").Expect("tab: Pago");
+            Backend.TypeCard(phone, "4111111111111111")
+                   .Do("tap Registrar Tarjeta").Expect("row: **** **** **** 1111").Do("tap card_delete").Expect("tab: Pago");
             Assert.DoesNotContain("row: ****", phone.Do("wait 2").Since);
             Assert.Equal(1, backend.Api.Store.cards.Single().status);
         }
@@ -143,8 +142,7 @@ namespace MeldeTia.Tests
         public void Logging_out_returns_to_the_login()
         {
             using var backend = new Backend();
-            using var phone = backend.Staff("ana@asociados.example", "ana123", ("MELDETIA_GPS", "19.4330,-99.1350"));
-            phone.Do("tap ico_gl_inactivated").Expect("label: Activo");
+            using var phone = backend.Active("ana@asociados.example", "ana123", "19.4330,-99.1350");
             phone.Do("menu").Do("tap Cerrar sesión").Expect("alert: Cancelar").Do("yes").Expect("button: Iniciar sesión");
             Assert.Equal("0", backend.Api.Store.associates.First().availability);
         }
