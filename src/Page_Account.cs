@@ -7,7 +7,7 @@ using Plugin.Media;
 namespace MeldeTia
 {
 	/// <summary>
-	/// Read-only view of the signed-in customer's account. A 200-high header image sits behind a
+	/// The signed-in user's account, shown and edited. A 200-high header image sits behind a
 	/// round photo, with the detail fields below. Every binding path is a string resolved against
 	/// VM_Account, so renaming a property there leaves its field blank without a build error.
 	/// </summary>
@@ -127,19 +127,16 @@ namespace MeldeTia
 				} 
 			});
 
-			// Every field is disabled, so values are only shown and typing never changes the bound
-			// account data.
+			// Every field is editable; typing changes the bound account data, which the bar below saves.
 			var entryName = new Components.LineEntry{ 
 				Placeholder = "Nombre",
 				BorderColor = Look.Colors.Gray,
-				IsEnabled = false
 			};
 			entryName.SetBinding(Entry.TextProperty, "Text_Name");
 
 			var entryLastName = new Components.LineEntry{
 				Placeholder = "Apellidos",
 				BorderColor = Look.Colors.Gray,
-				IsEnabled = false
 			};
 			entryLastName.SetBinding(Entry.TextProperty, "Text_Apellidos");
 
@@ -147,7 +144,6 @@ namespace MeldeTia
 				Placeholder = "Correo",
 				BorderColor = Look.Colors.Gray,
 				Keyboard = Keyboard.Email,
-				IsEnabled = false
 			};
 			entryMail.SetBinding(Entry.TextProperty, "Text_mail");
 
@@ -155,7 +151,6 @@ namespace MeldeTia
 				Placeholder = "Contraseña",
 				BorderColor = Look.Colors.Gray,
 				IsPassword = true,
-				IsEnabled = false
 			};
 			entryPass.SetBinding(Entry.TextProperty, "Text_Pass");
 
@@ -163,7 +158,6 @@ namespace MeldeTia
 				Placeholder = "Teléfono",
 				BorderColor = Look.Colors.Gray,
 				Keyboard = Keyboard.Telephone,
-				IsEnabled = false
 			};
 			entryPhone.SetBinding(Entry.TextProperty, "Text_Telefono");
 
@@ -171,7 +165,6 @@ namespace MeldeTia
 				Placeholder = "CP",
 				BorderColor = Look.Colors.Gray,
 				Keyboard = Keyboard.Numeric,
-				IsEnabled = false
 			};
 			entryCp.SetBinding(Entry.TextProperty, "Text_CP");
 
@@ -179,13 +172,11 @@ namespace MeldeTia
 				Placeholder = "Calle",
 				BorderColor = Look.Colors.Gray,
 				Keyboard = Keyboard.Default,
-				IsEnabled = false,
 			};
 			entryStreet.SetBinding(Entry.TextProperty, "Text_Calle");
 
 			var entryColony = new Components.LineEntry{
 				Placeholder = "Colonia",
-				IsEnabled = false,
 				Keyboard = Keyboard.Default,
 				BorderColor = Look.Colors.Gray
 			};
@@ -195,7 +186,6 @@ namespace MeldeTia
 				Placeholder = "N Interior",
 				BorderColor = Look.Colors.Gray,
 				Keyboard = Keyboard.Numeric,
-				IsEnabled = false
 			};
 			entryNumInt.SetBinding(Entry.TextProperty, "Text_Nint");
 
@@ -203,7 +193,6 @@ namespace MeldeTia
 				Placeholder = "N Exterior",
 				BorderColor = Look.Colors.Gray,
 				Keyboard = Keyboard.Numeric,
-				IsEnabled = false
 			};
 			entryNumExt.SetBinding(Entry.TextProperty, "Text_Next");
 
@@ -234,15 +223,13 @@ namespace MeldeTia
 			var tapSave = new TapGestureRecognizer();
 			tapSave.SetBinding(TapGestureRecognizer.CommandProperty, "Command_UpdateUserInfo");
 
-			// The bar starts hidden, and a hidden element receives no taps. Command_UpdateUserInfo
-			// only runs from here if IsVisible is set true.
+			// The bar stays at the bottom, and a tap on it runs Command_UpdateUserInfo.
 			root.Children.Add (new StackLayout () { 
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				VerticalOptions = LayoutOptions.EndAndExpand,
 				HeightRequest = 54,
 				BackgroundColor = Look.Colors.LookRed,
 				Orientation = StackOrientation.Horizontal,
-				IsVisible = false,
 				Children = {
 					new StackLayout{
 						// Screen-wide and 54 high, so the filling label makes the whole bar the

@@ -124,6 +124,18 @@ namespace MeldeTia.Tests
         }
 
         [Fact]
+        public void The_account_is_saved_from_the_personal_tab_once_its_interior_number_is_numeric()
+        {
+            using var backend = new Backend();
+            using var phone = backend.Customer("eva@mail.example");
+            phone.Do("menu").Do("tap Mi cuenta").Expect("entry: Teléfono: 5553000001")
+                 .Do("type Teléfono 5553999999").Do("type 11 2b").Do("tap Guardar Datos").Expect("Numero interior invalido").Do("yes");
+            Assert.Equal("5553000001", backend.Api.Store.customers.Single().phone);
+            phone.Do("type 11 2").Do("tap Guardar Datos").Expect("Actualizacion Exitosa");
+            Assert.Equal("5553999999", backend.Api.Store.customers.Single().phone);
+        }
+
+        [Fact]
         public void A_profile_photo_is_taken_and_uploaded()
         {
             using var backend = new Backend();

@@ -93,7 +93,7 @@ namespace MeldeTia.Host
                         into.Add(new ScreenLine { Text = "label: " + label.Text, Tap = tapped });
                     return;
                 case Entry entry:
-                    into.Add(new ScreenLine { Text = $"entry: {entry.Placeholder}: {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}", Type = t => entry.Text = t });
+                    into.Add(new ScreenLine { Text = $"entry: {entry.Placeholder}: {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}", Type = entry.IsEnabled ? t => entry.Text = t : null });
                     return;
                 case Editor editor:
                     into.Add(new ScreenLine { Text = $"entry: {editor.Placeholder}: {editor.Text}", Type = t => editor.Text = t });
