@@ -15,7 +15,7 @@ namespace MeldeTia
 
         public RootPage(string page = null, bool navigate = true)
         {
-            entries = Entries(navigate);
+            entries = Entries();
 
             var menu = new ContentPage
             {
@@ -60,12 +60,15 @@ namespace MeldeTia
             };
             Master = menu;
 
-            Show(page == "Historial" ? page : entries[0].Key);
+            // The navigate flag is for the history this page opens on; the menu's entry lists it.
+            Show(page == "Historial" ? navigate ? new Page_History(true) : new Page_History() : entries[0].Value());
         }
 
-        void Show(string entry)
+        void Show(string entry) => Show(entries.First(e => e.Key == entry).Value());
+
+        void Show(Page page)
         {
-            Detail = new NavigationPage(entries.First(e => e.Key == entry).Value())
+            Detail = new NavigationPage(page)
             {
                 BarBackgroundColor = Look.Colors.LookRed,
                 BarTextColor = Look.Colors.White
@@ -76,17 +79,16 @@ namespace MeldeTia
         /// The screens of who is logged in: a customer once signed up, else the salon's login
         /// (type 0) or an associate's.
         /// </summary>
-        static List<KeyValuePair<string, Func<Page>>> Entries(bool navigate)
+        static List<KeyValuePair<string, Func<Page>>> Entries()
         {
             var list = new List<KeyValuePair<string, Func<Page>>>();
             Action<string, Func<Page>> add = (name, page) => list.Add(new KeyValuePair<string, Func<Page>>(name, page));
-            Func<Page> history = () => navigate ? new Page_History(true) : new Page_History();
 
             if (Look.Globals.IDCUSTOMER != 0)
             {
                 add("Categorías", () => new Page_Categories());
                 add("Mapa", () => new Page_MapTabbed());
-                add("Historial", history);
+                add("Historial", () => new Page_History());
                 add("Mi cuenta", () => new Page_Tabbed());
                 add("Datos fiscales", () => new Page_Fiscals());
                 add("Favoritos", () => new Page_Favorites());
@@ -96,7 +98,7 @@ namespace MeldeTia
             else
             {
                 add("Actividad", () => new Page_Activated());
-                add("Historial", history);
+                add("Historial", () => new Page_History());
                 add("Mi cuenta", () => new Page_Account());
                 if (Look.Globals.USRTYPE == (int)Persistents.Type_User.Peluquero)
                     add("Asociados", () => new Page_AsscoiatedSalon());

@@ -35,10 +35,20 @@ namespace MeldeTia.Tests
                 ana.Do("back").Expect("Servicio No. | 2").Do("tap 2").Expect("label: Finalizar")
                    .Do("tap Finalizar").Expect("alert: Exito").Do("yes").Expect("== Historial ==");
                 Assert.Equal(4, backend.Api.Store.transactions[0].status);
-                eva.Do("menu").Do("tap Historial").Expect("label: Finalizado", 20).Do("tap alifica").Expect("Calificar y Enviar")
+                eva.Do("menu").Do("tap Historial").Expect("Servicio No. | 1", 20).Do("tap 1").Expect("label: Finalizado", 20).Do("tap alifica").Expect("Calificar y Enviar")
                    .Do("tap star_gray").Do("tap Calificar y Enviar").Expect("alert:");
                 Assert.True(backend.Api.Store.transactions[0].qualification > 0);
             }
+        }
+
+        [Fact]
+        public void The_menus_history_lists_every_service()
+        {
+            using var backend = new Backend();
+            backend.Api.Store.transactions.Add(new Api.StoredTransaction { id = 1, idCustom = 1, idAssociated = 1, status = 4, services = { new ServiceHistoric { name = "Corte de cabello" } } });
+            backend.Api.Store.transactions.Add(new Api.StoredTransaction { id = 2, idCustom = 1, idAssociated = 1, status = 2, services = { new ServiceHistoric { name = "Corte de cabello" } } });
+            using var ana = backend.Staff("ana@asociados.example", "ana123");
+            ana.Do("menu").Do("tap Historial").Expect("Servicio No. | 2").Expect("Servicio No. | 1");
         }
 
         [Fact]
@@ -62,7 +72,7 @@ namespace MeldeTia.Tests
             var (salon, eva) = RequestTests.SalonAccepts(backend);
             using (salon) using (eva)
             {
-                salon.Do("yes").Expect("== Actividad ==").Do("menu").Do("tap Historial").Expect("== Historial ==").Do("tap 1")
+                salon.Do("yes").Expect("== Actividad ==").Do("menu").Do("tap Historial").Expect("row: ").Do("tap 1")
                      .Expect("label: Cancelar").Do("tap Cancelar").Expect("alert: Éxito").Do("yes").Expect("== Historial ==");
                 Assert.Equal(8, backend.Api.Store.transactions.Single().status);
                 Assert.Equal("5553000001", backend.Api.Store.sms.Single().phone);
