@@ -155,7 +155,9 @@ namespace MeldeTia.Tests
         {
             using var backend = new Backend();
             using var phone = backend.Active("ana@asociados.example", "ana123", "19.4330,-99.1350");
-            phone.Do("menu").Do("tap Cerrar sesión").Expect("alert: Cancelar").Do("yes").Expect("button: Iniciar sesión");
+            phone.Do("menu").Do("tap Cerrar sesión").Expect("alert: Cancelar").Do("no").Expect("button: Cerrar sesión");
+            Assert.Equal("1", backend.Api.Store.associates.First().availability);
+            phone.Do("tap Cerrar sesión").Expect("alert: Cancelar").Do("yes").Expect("button: Iniciar sesión");
             Assert.Equal("0", backend.Api.Store.associates.First().availability);
         }
     }

@@ -45,16 +45,11 @@ namespace Acr.UserDialogs
             return page == null ? Task.CompletedTask : page.DisplayAlert(title, message, okText);
         }
 
-        public async Task<bool> ConfirmAsync(string message, string title, string okText, string cancelText, CancellationToken? cancelToken)
+        public Task<bool> ConfirmAsync(string message, string title, string okText, string cancelText, CancellationToken? cancelToken)
         {
             var page = PageOnScreen();
-            if (page == null)
-                return false;
-            if (cancelText != null)
-                return await page.DisplayAlert(title, message, okText, cancelText);
-            // With no cancel button the only answer is the OK one.
-            await page.DisplayAlert(title, message, okText);
-            return true;
+            // A confirm always offers both answers: a text the caller leaves out is the default.
+            return page == null ? Task.FromResult(false) : page.DisplayAlert(title, message, okText ?? "Ok", cancelText ?? "Cancel");
         }
 
         static Page PageOnScreen()
