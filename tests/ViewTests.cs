@@ -71,12 +71,14 @@ namespace MeldeTia.Tests
         public void Reset_the_password_by_phone()
         {
             using var backend = new Backend();
-            backend.Api.Store.customers.Add(new User { idCustom = 1, phone = "5553000001", email = "eva@mail.example" });
+            backend.Api.Store.customers.Add(new User { idCustom = 1, phone = "5553000001", email = "eva@mail.example", password = "secreto" });
             using var phone = backend.Phone();
             phone.Do("tap copy_login").Do("tap ¿Olvidaste tu contraseña?").Expect("entry: Telefono")
                  .Do("type Telefono abc").Do("tap Enviar").Expect("alert: Formato Invalido").Do("yes")
                  .Do("type Telefono 5553000001").Do("tap Enviar").Expect("label: Reenviar");
-            Assert.Equal("5553000001", backend.Api.Store.sms.Single().phone);
+            var sms = backend.Api.Store.sms.Single();
+            Assert.Equal("5553000001", sms.phone);
+            Assert.Contains("secreto", sms.message);
         }
 
         [Fact]

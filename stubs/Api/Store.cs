@@ -137,14 +137,18 @@ namespace MeldeTia.Api
         object RecoverPassword(JObject body)
         {
             var phone = (string)body["telephone"];
-            if (!customers.Any(c => c.phone == phone) && !associates.Any(a => a.phone == phone))
+            var customer = customers.FirstOrDefault(c => c.phone == phone);
+            var associated = associates.FirstOrDefault(a => a.phone == phone);
+            if (customer == null && associated == null)
                 return Fail(1, "El teléfono no está registrado.", false);
-            return SendSms(phone, "Recuperación de contraseña de MeldeTia.");
+            var password = customer != null ? customer.password : logins.FirstOrDefault(l => l.idAssociated == associated.idAssociated)?.pass;
+            return SendSms(phone, "Recuperación de contraseña de MeldeTia: " + password);
         }
 
         object SendSms(string phone, string message)
         {
             sms.Add(new Sms { phone = phone, message = message });
+            Console.WriteLine($"SMS to {phone}: {message}");
             return Ok(true);
         }
 
