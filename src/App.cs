@@ -21,7 +21,12 @@ namespace MeldeTia
 
         readonly Queue<ServiceRequest> notificationQueue = new Queue<ServiceRequest>();
 
-        bool showingNotification;
+        /// <summary>
+        /// A request is on screen while the page that answers it is: its detail, or the salon's
+        /// pick of an associate for it.
+        /// </summary>
+        bool ShowingNotification => MainPage is NavigationPage page
+            && (page.CurrentPage is Page_ServiceRequest || page.CurrentPage is Page_AsscoiatedSalon);
 
         public App()
         {
@@ -38,7 +43,7 @@ namespace MeldeTia
         public void ReceiveNotificationService(ServiceRequest request)
         {
             notificationQueue.Enqueue(request);
-            if (!showingNotification)
+            if (!ShowingNotification)
                 ShowNextNotification();
         }
 
@@ -47,7 +52,6 @@ namespace MeldeTia
         /// </summary>
         public void dequeueNotificationService(bool animated)
         {
-            showingNotification = false;
             if (notificationQueue.Count > 0)
                 ShowNextNotification();
             else
@@ -64,7 +68,6 @@ namespace MeldeTia
 
         void ShowNextNotification()
         {
-            showingNotification = true;
             MainPage = new NavigationPage(new Page_ServiceRequest(notificationQueue.Dequeue()));
         }
     }

@@ -32,7 +32,11 @@ namespace MeldeTia.Tests
             ana.Expect("Corte de cabello", 40).Expect("600").Expect("120");
             ana.Do("tap Aceptar").Expect("alert: Exito");
             customer.Expect("Exito", 30);
-            Assert.Equal(2, backend.Api.Store.transactions.Single().status);
+            ana.Do("yes");
+            using var leo = Request(backend, "leo@mail.example");
+            ana.Expect("Tienes un nuevo servicio", 40).Do("tap Aceptar").Expect("alert: Exito");
+            leo.Expect("Exito", 30);
+            Assert.All(backend.Api.Store.transactions, t => Assert.Equal(2, t.status));
         }
     
         [Fact]
