@@ -120,7 +120,7 @@ namespace MeldeTia
                 {
                     // Replacing MainPage instead of pushing drops the whole menu stack, so back
                     // cannot return to it.
-                    Application.Current.MainPage = new Page_Login();
+                    Application.Current.MainPage = new NavigationPage(new Page_Login());
                 }
 
 

@@ -159,7 +159,8 @@ namespace MeldeTia.Tests
             using var phone = backend.Active("ana@asociados.example", "ana123", "19.4330,-99.1350");
             phone.Do("menu").Do("tap Cerrar sesión").Expect("alert: Cancelar").Do("no").Expect("button: Cerrar sesión");
             Assert.Equal("1", backend.Api.Store.associates.First().availability);
-            phone.Do("tap Cerrar sesión").Expect("alert: Cancelar").Do("yes").Expect("button: Iniciar sesión");
+            phone.Do("tap Cerrar sesión").Expect("alert: Cancelar").Do("yes").Expect("button: Iniciar sesión")
+                 .Do("tap ¿Olvidaste tu contraseña?").Expect("entry: Telefono");
             Assert.Equal("0", backend.Api.Store.associates.First().availability);
         }
     }
