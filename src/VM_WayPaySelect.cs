@@ -599,6 +599,8 @@ namespace MeldeTia
                                         await Look.Dialogs.AlertAsync("Error", "Su servicio ha sido cancelado por el salon intente mas tarde.");
                                     }
 
+                                    if (!repet)
+                                        return;
                                     intents = intents - 1;
 
                                     if (intents == 0)
@@ -752,6 +754,8 @@ namespace MeldeTia
                                         await Look.Dialogs.AlertAsync("Error", "Su servicio ha sido cancelado por el salon intente mas tarde.");
                                     }
 
+                                    if (!repet)
+                                        return;
                                     intents = intents - 1;
 
                                     // Uses <= rather than == so a count that starts at 0 and goes
@@ -839,6 +843,8 @@ namespace MeldeTia
                                 await Look.Dialogs.AlertAsync("Error", "Su servicio ha sido cancelado por el salon intente mas tarde.");
                             }
 
+                            if (!repet)
+                                return;
                             intents = intents - 1;
 
                             if (intents <= 0)

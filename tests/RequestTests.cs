@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace MeldeTia.Tests
@@ -37,6 +38,18 @@ namespace MeldeTia.Tests
             ana.Expect("Tienes un nuevo servicio", 40).Do("tap Aceptar").Expect("alert: Exito");
             leo.Expect("Exito", 30);
             Assert.All(backend.Api.Store.transactions, t => Assert.Equal(2, t.status));
+        }
+
+        [Fact]
+        public void A_request_accepted_at_the_last_poll_is_confirmed_once()
+        {
+            using var backend = new Backend();
+            using var ana = backend.Active("ana@asociados.example", "ana123", "19.4330,-99.1350");
+            using var customer = Request(backend, "eva@mail.example");
+            ana.Expect("Detalle Servicio", 40).Do("wait 10").Do("tap Aceptar").Expect("alert: Exito", 30);
+            customer.Expect("alert: Exito", 30).Do("yes");
+            Thread.Sleep(10000);
+            Assert.DoesNotContain("alert:", customer.Since);
         }
     
         [Fact]
