@@ -92,7 +92,7 @@ namespace MeldeTia
 					return Parent.Width;
 				}), 
 				Constraint.RelativeToParent ((Parent) => {
-					return Parent.Height - 198;
+					return Parent.Height - 200;
 				})
 			);
 

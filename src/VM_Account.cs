@@ -370,10 +370,11 @@ namespace MeldeTia
         {
             await Plugin.Media.CrossMedia.Current.Initialize();
 
-            if (Plugin.Media.CrossMedia.Current.IsCameraAvailable &&
-                Plugin.Media.CrossMedia.Current.IsTakePhotoSupported)
+            // Without a camera, or without photo support, there is no photo to take.
+            if (!(Plugin.Media.CrossMedia.Current.IsCameraAvailable &&
+                Plugin.Media.CrossMedia.Current.IsTakePhotoSupported))
             {
-
+                return;
             }
 
             var file = await Plugin.Media.CrossMedia.Current.TakePhotoAsync(new Plugin.Media.Abstractions.StoreCameraMediaOptions
@@ -386,9 +387,18 @@ namespace MeldeTia
             if (file != null)
             {
                 Dialogs.ShowLoading();
-                await UpdatePhoto(file);
-                // The upload finishes before the menu is refreshed with the same file.
-                await VMmenu.UpdateMenuPage(file);
+                try
+                {
+                    await UpdatePhoto(file);
+                    // The upload finishes before the menu is refreshed with the same file.
+                    await VMmenu.UpdateMenuPage(file);
+                }
+                catch (Exception e)
+                {
+                    // A failed upload, for example with no network, is shown like the page's
+                    // other failures.
+                    await Dialogs.AlertAsync("Exception", e.Message);
+                }
                 Dialogs.HideLoading();
             }
         }
@@ -406,11 +416,15 @@ namespace MeldeTia
             // format has no hyphens. The new Guid makes each upload a new object, so earlier
             // photos are not overwritten.
             string itemR = Globals.IDCUSTOMER + "-" + Guid.NewGuid().ToString("N") + ".png";
-            string _accessKeyId = "YOUR_AWS_ACCESS_KEY_ID";
-            string _secretAccessKeyId = "YOUR_AWS_SECRET_ACCESS_KEY";
+            // The storage keys come from the settings, never from the app itself; without them
+            // the upload is sent unsigned.
+            string _accessKeyId = Environment.GetEnvironmentVariable("MELDETIA_S3_KEY");
+            string _secretAccessKeyId = Environment.GetEnvironmentVariable("MELDETIA_S3_SECRET");
             string NameBucket = "meldetia-customers-photos";
 
-            var credentials = new Amazon.Runtime.BasicAWSCredentials(_accessKeyId, _secretAccessKeyId);
+            var credentials = string.IsNullOrEmpty(_accessKeyId)
+                ? (Amazon.Runtime.AWSCredentials)new Amazon.Runtime.AnonymousAWSCredentials()
+                : new Amazon.Runtime.BasicAWSCredentials(_accessKeyId, _secretAccessKeyId);
             var s3Client = ApiAddress.Base == null
                 ? new AmazonS3Client(credentials, RegionEndpoint.USEast1)
                 : new AmazonS3Client(credentials, new AmazonS3Config { ServiceURL = ApiAddress.Base, ForcePathStyle = true });

@@ -46,7 +46,7 @@ namespace MeldeTia {
         #endregion
 
         public VM_Login(INavigation navigation) {
-            App.INavPage = Navigation;
+            App.INavPage = navigation;
             _userServices = new UserServices();
             _assoServices = new AssociatedServices();
             _salonServices = new SalonServices();
@@ -111,7 +111,7 @@ namespace MeldeTia {
                 if (mng.SelPersistents() != null)
                 {
                     Text_User = Persistents.values.Email;
-                    Text_Pass = Persistents.values.Password;
+                    Text_Pass = DependencyService.Get<ISecureStoreServices>().GetSecret("password");
                 }
                 OnPropertyChanged(Text_UserPropertyName);
                 OnPropertyChanged(Text_PassPropertyName);
@@ -235,18 +235,20 @@ namespace MeldeTia {
 
         public void InsUpdSqliteValues()
         {
+            // The password is kept in the platform's secure store; the database holds none, and
+            // one stored there before is cleared.
+            DependencyService.Get<ISecureStoreServices>().SetSecret("password", text_Pass);
             Sql_User user = mng.SelPersistents();
             if (user != null)
             {
                 user.Email = text_User;
-                user.Password = text_Pass;
+                user.Password = null;
                 mng.UpdatePersistents(user);
             }
             else {
                 Sql_User _user = new Sql_User
                 {
                     Email = text_User,
-                    Password = text_Pass
                 };
                 mng.InsertPersistents(_user);
             }

@@ -23,7 +23,7 @@ namespace MeldeTia
 
         public VM_ResetPsw(INavigation navigation)
         {
-            App.INavPage = Navigation;
+            App.INavPage = navigation;
             _pswServices = new PaswServices();
             Navigation = navigation;
 

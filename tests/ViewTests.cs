@@ -63,6 +63,8 @@ namespace MeldeTia.Tests
                 folder = phone.DataFolder;
                 phone.KeepsData = true;
             }
+            // The password is kept in the phone's secure store, not in the app's database.
+            Assert.DoesNotContain("ana123", System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "MeldeTia.db3"), System.Text.Encoding.Latin1));
             using var again = backend.Phone(("MELDETIA_DATA", folder));
             again.Do("tap copy_login").Expect("entry: Usuario: ana@asociados.example").Expect("entry: Contraseña: ******");
         }
@@ -150,6 +152,9 @@ namespace MeldeTia.Tests
             var stored = Assert.Single(backend.Api.Store.objects);
             Assert.StartsWith("meldetia-customers-photos/1-", stored.Key);
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, stored.Value);
+            // An upload that fails, here with no network, is reported.
+            backend.Api.Dispose();
+            phone.Do("tap stream").Expect("alert: Exception", 90);
         }
 
         [Fact]

@@ -22,6 +22,24 @@ namespace MeldeTia.Host
         }
     }
 
+    /// <summary>
+    /// The phone's secure store: each secret in a file of its own in the keystore folder beside
+    /// the database, where a phone keeps it in its keystore.
+    /// </summary>
+    class SecureStoreServices : ISecureStoreServices
+    {
+        static string PathOf(string name)
+        {
+            var folder = Path.Combine(new SqliteServices().DirectoryDB, "keystore");
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, name);
+        }
+
+        public string GetSecret(string name) => File.Exists(PathOf(name)) ? File.ReadAllText(PathOf(name)) : null;
+
+        public void SetSecret(string name, string value) => File.WriteAllText(PathOf(name), value ?? "");
+    }
+
     /// <summary>The phone's dialler: says the number it would dial.</summary>
     class CallingServices : ICallingServices
     {

@@ -38,6 +38,7 @@ namespace MeldeTia.Host
             Device.Info = new PhoneInfo();
             DependencyService.Register<Xamarin.Forms.Internals.ISystemResourcesProvider, SystemResources>();
             DependencyService.Register<ISqliteServices, SqliteServices>();
+            DependencyService.Register<ISecureStoreServices, SecureStoreServices>();
             DependencyService.Register<ICallingServices, CallingServices>();
             DependencyService.Register<IFacebookServices, FacebookServices>();
             DependencyService.Register<ISocketServices, SocketServices>();
