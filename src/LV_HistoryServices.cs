@@ -186,18 +186,20 @@ namespace MeldeTia
 				};
 
 				// Photos are built in code on each binding change because their number depends on
-				// the item, which a fixed template binding cannot express.
+				// the item, which a fixed template binding cannot express. The photos of the item
+				// bound before are taken off first.
 				Sl_Wrap_Images.BindingContextChanged += delegate {
 					OnBindingContextChanged ();
 					dynamic item = BindingContext;
 					if (item!=null) {
+						Sl_Wrap_Images.Children.Clear ();
 						// The photo column shrinks as the staff count grows: 45 for a single
 						// photo, 40 each for two, 30 each for three and 20 each for four, so a
 						// stack of four is 80 units tall against 45 for one.
 						int count = item.ServiceHistoric.Count;
 						if (count > 1) {
-							// A list of five or more photos matches none of the branches below, so
-							// the card then shows no photos at all.
+							// A list of five or more photos shows its first four, as a list of
+							// four does.
 							List<ServiceHistoric> Images = item.ServiceHistoric;
 							if (Images.Count == 1) {
 								var Image1 = new CircleImage {
@@ -262,7 +264,7 @@ namespace MeldeTia
 								Sl_Wrap_Images.Children.Add (Image1);
 								Sl_Wrap_Images.Children.Add (Image2);
 								Sl_Wrap_Images.Children.Add (Image3);
-							}else if (Images.Count == 4) {
+							}else if (Images.Count >= 4) {
 								var Image1 = new CircleImage {
 									BorderColor = Color.White,
 									BorderThickness = 1,
@@ -305,9 +307,9 @@ namespace MeldeTia
 								Sl_Wrap_Images.Children.Add (Image3);
 								Sl_Wrap_Images.Children.Add (Image4);
 							}
-						}else{
+						}else if (count == 1) {
 							// This branch handles a service list of one entry and reads only its
-							// first photo.
+							// first photo; an empty list shows none.
 							List<ServiceHistoric> Images = item.ServiceHistoric;
 							var Image1 = new CircleImage {
 								BorderColor = Color.White,

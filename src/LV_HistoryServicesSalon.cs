@@ -307,18 +307,17 @@ namespace MeldeTia
                                                 }.Apply(Sl_Wrap_Images =>{
          
                                                     // Images are added to this layout on every context
-                                                    // change and existing children are never cleared.
-                                                    // How many images show depends on how many times the
-                                                    // cell has been bound.
+                                                    // change, after the images of the row bound before
+                                                    // are taken off.
                                                     Sl_Wrap_Images.BindingContextChanged += (sender, e) => {
                                                         base.OnBindingContextChanged();
                                                         if(BindingContext!=null){
+                                                            Sl_Wrap_Images.Children.Clear();
 
                                                             // Entries with a count above 1 take this branch and
                                                             // get one image per entry, shrinking as the count
                                                             // grows: 2 at 40, 3 at 30, 4 at 20. A count above 4
-                                                            // matches none of the inner cases and adds no image
-                                                            // at all.
+                                                            // shows the first four, as a count of 4 does.
                                                             if(((dynamic)BindingContext).ServiceHistoric.Count>1){
 
                                                                 // The list is cast to List<ServiceHistoric> so it
@@ -389,7 +388,7 @@ namespace MeldeTia
                                                                         Source = ((System.Collections.Generic.List<ServiceHistoric>)((dynamic)BindingContext).ServiceHistoric)[2].photo,
                                                                     });
 
-                                                                }else if(((System.Collections.Generic.List<ServiceHistoric>)((dynamic)BindingContext).ServiceHistoric).Count==4){
+                                                                }else if(((System.Collections.Generic.List<ServiceHistoric>)((dynamic)BindingContext).ServiceHistoric).Count>=4){
 
                                                                     Sl_Wrap_Images.Children.Add(new CircleImage{
                                                                         BorderColor = Color.White,
@@ -430,12 +429,10 @@ namespace MeldeTia
                                                                     });
                                                                 }
 
-                                                            }else{
+                                                            }else if(((dynamic)BindingContext).ServiceHistoric.Count==1){
 
-                                                                // A count of 1 or less lands here, and the first
-                                                                // entry is always read. An empty list throws on the
-                                                                // index, so each row is expected to hold at least
-                                                                // one service.
+                                                                // A count of 1 lands here, and its entry is read.
+                                                                // An empty list shows no image.
                                                                 var _pyra=((System.Collections.Generic.List<ServiceHistoric>)((dynamic)BindingContext).ServiceHistoric);
                                                                 Sl_Wrap_Images.Children.Add(new CircleImage{
                                                                     BorderColor = Color.White,

@@ -150,7 +150,7 @@ namespace MeldeTia
 			}
 			catch (Exception ex)
 			{
-				
+				await Dialogs.AlertAsync("Exception", ex.Message);
 			}
 
 		}

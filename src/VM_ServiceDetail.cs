@@ -231,9 +231,9 @@ namespace MeldeTia
                 }
 
                 // Drops the trailing newline from the last name, e.g. "Corte\nTinte\n" becomes
-                // "Corte\nTinte". With an empty ServiceHistoric, _nameServices is still null here.
-                // This line then throws, and nothing below it runs.
-                _nameServices = _nameServices.Remove(_nameServices.Length - 1);
+                // "Corte\nTinte". With an empty ServiceHistoric, _nameServices is still null here
+                // and stays null.
+                _nameServices = _nameServices?.Remove(_nameServices.Length - 1);
 
                 Text_Services = _nameServices;
 
@@ -395,8 +395,8 @@ namespace MeldeTia
                 Math.Sin(rlat1) * Math.Sin(rlat2) + Math.Cos(rlat1) *
                 Math.Cos(rlat2) * Math.Cos(rtheta);
             // Acos only accepts values in [-1, 1]. For two equal or very close points, rounding
-            // can push dist just past 1, and the result is NaN.
-            dist = Math.Acos(dist);
+            // can push dist just past 1, so it is held at 1, which gives 0.
+            dist = Math.Acos(Math.Min(dist, 1));
             dist = dist * 180 / Math.PI;
             // Converts degrees of arc to statute miles: 60 nautical miles per degree times 1.1515.
             // For example, 1 degree gives 69.09 miles, or about 111.19 km.

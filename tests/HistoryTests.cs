@@ -47,8 +47,13 @@ namespace MeldeTia.Tests
             using var backend = new Backend();
             backend.Api.Store.transactions.Add(new Api.StoredTransaction { id = 1, idCustom = 1, idAssociated = 1, status = 4, services = { new ServiceHistoric { name = "Corte de cabello" } } });
             backend.Api.Store.transactions.Add(new Api.StoredTransaction { id = 2, idCustom = 1, idAssociated = 1, status = 2, services = { new ServiceHistoric { name = "Corte de cabello" } } });
+            // A service whose lines are missing is listed too.
+            backend.Api.Store.transactions.Add(new Api.StoredTransaction { id = 3, idCustom = 1, idAssociated = 1, status = 8 });
             using var ana = backend.Staff("ana@asociados.example", "ana123");
-            ana.Do("menu").Do("tap Historial").Expect("Servicio No. | 2").Expect("Servicio No. | 1");
+            ana.Do("menu").Do("tap Historial").Expect("Servicio No. | 3").Expect("Servicio No. | 2").Expect("Servicio No. | 1");
+            // With no network the history does not load, and says so.
+            backend.Api.Dispose();
+            ana.Do("menu").Do("tap Historial").Expect("alert: Exception");
         }
 
         [Fact]
