@@ -168,8 +168,8 @@ namespace MeldeTia
                 }
                 else
                 {
-                    // The error body is read into a local and is not copied into the result.
-                    string strError = await response.Content.ReadAsStringAsync();
+                    // The error body is the message the caller shows.
+                    result.mensaje = await response.Content.ReadAsStringAsync();
                 }
 
                 response = null;

@@ -118,16 +118,15 @@ namespace MeldeTia
 				var locator = CrossGeolocator.Current;
 				locator.DesiredAccuracy = 100; //100 meters
 				var position = await locator.GetLastKnownLocationAsync();
-				// With no last known fix, a fixed fallback coordinate is stored instead of
-				// failing.
+				// With no last known fix there is no position, and the caller reports it.
 				if(position==null)
-					position = new Plugin.Geolocator.Abstractions.Position{ Latitude= 19.432579, Longitude = -99.132888 };
+					return false;
 
 				Look.Globals.POSITION = new Xamarin.Forms.Maps.Position(position.Latitude, position.Longitude);
 						
-				// Only a positive stored latitude returns true. Zero, a negative latitude, or any
+				// Any latitude but zero returns true, south of the equator too. Zero or any
 				// exception returns false.
-				if (Look.Globals.POSITION.Latitude > 0) return true;
+				if (Look.Globals.POSITION.Latitude != 0) return true;
 			} catch {
 
 			}

@@ -80,7 +80,7 @@ namespace MeldeTia
                 Look.Dialogs.HideLoading();
             }
             catch (Exception ex) { 
-                
+                await Look.Dialogs.AlertAsync("Exception", ex.Message);
             }
         }
         public async Task UpdateServiceselected(ServiceRequest itemSel, int status)

@@ -68,8 +68,8 @@ namespace MeldeTia
 
 		#region text WildCard
 		/// <summary>
-		/// Fills every display field from _serviceSel. Any exception is swallowed, so a failure
-		/// part way through leaves the fields after that point unset, with no message shown.
+		/// Fills every display field from _serviceSel. A failure part way through leaves the
+		/// fields after that point unset and is shown in an alert.
 		/// </summary>
 		async void Start_LoadDefault()
 		{
@@ -82,8 +82,8 @@ namespace MeldeTia
 
 				// Drops the trailing "\n" the loop adds after the last name, e.g. "Corte\nTinte\n"
 				// becomes "Corte\nTinte". With an empty ServiceHistoric, _nameServices is still
-				// null, this line throws, and the catch ends the load here.
-				this._nameServices = this._nameServices.Remove(this._nameServices.Length - 1);
+				// null and stays null.
+				this._nameServices = this._nameServices?.Remove(this._nameServices.Length - 1);
 
 				this.text_Services = this._nameServices;
 				//--Cash
@@ -310,7 +310,7 @@ namespace MeldeTia
 			}
 			catch (Exception ex)
 			{
-
+				await Look.Dialogs.AlertAsync("Exception", ex.Message);
 			}
 		}
 
@@ -333,7 +333,8 @@ namespace MeldeTia
 			double d = lon1 - lon2;
 			double theta = (Math.PI * d) / 180.0;
 			double dist = Math.Sin(deg2rad) * Math.Sin(lat22) + Math.Cos(deg2rad) * Math.Cos(lat22) * Math.Cos(theta);
-			dist = Math.Acos(dist);
+			// Rounding can push the cosine of two equal points just above 1; it is held at 1.
+			dist = Math.Acos(Math.Min(dist, 1));
 			dist = (dist * 180) / Math.PI;
 			dist = dist * 60 * 1.1515;
 
@@ -382,8 +383,8 @@ namespace MeldeTia
 		}
 		/// <summary>
 		/// Sends status 8, shown as "Cancelado por asociado". The loading dialog opens before the
-		/// try, and the finally closes it on every path. That includes a non-zero codigo, where
-		/// nothing else is shown.
+		/// try, and the finally closes it on every path. A non-zero codigo is shown as a failed
+		/// operation.
 		/// </summary>
 		async Task ExecuteCancelService()
 		{
@@ -426,6 +427,8 @@ namespace MeldeTia
 					// page.
 					await this.Navigation.PushModalAsync(new RootPage("Historial", false), true);
 				}
+				else
+					await Look.Dialogs.AlertAsync("Error", "Problemas durante la operacion, intentelo de nuevo.");
 
 			}
 			catch (Exception ex)

@@ -370,8 +370,8 @@ namespace MeldeTia
 		#region Start/Load
 		/// <summary>
 		/// This is async void with no await, so it runs to completion inside the constructor. An
-		/// exception stops it at that step, leaves every later field unset, and is discarded by the
-		/// empty catch.
+		/// exception stops it at that step, leaves every later field unset, and is shown in an
+		/// alert.
 		/// </summary>
 		private async void Start_LoadDefault()
 		{
@@ -383,9 +383,9 @@ namespace MeldeTia
 				// "\n".
 				foreach (ServiceHistoric item in _serviceSel.ServiceHistoric)
 					_nameServices = _nameServices + item.name + "\n";
-				// Strips the final newline. With no services the string is still null here, so
-				// this throws and none of the following labels are filled.
-				_nameServices = _nameServices.Remove(_nameServices.Length - 1);
+				// Strips the final newline. With no services the string is still null here and
+				// stays null.
+				_nameServices = _nameServices?.Remove(_nameServices.Length - 1);
 				text_Services = _nameServices;
 				text_Address = _serviceSel.Historic.alternAddress;
 				OnPropertyChanged(Text_AddressPropertyName);
@@ -604,8 +604,9 @@ namespace MeldeTia
 				text_Arrived = string.Format("{0} mins", distanceKM);
 				OnPropertyChanged(Text_ArrivedPropertyName);
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				await Look.Dialogs.AlertAsync("Exception", ex.Message);
 			}
 		}
 		#endregion
@@ -626,8 +627,8 @@ namespace MeldeTia
 				Math.Sin(rlat1) * Math.Sin(rlat2) + Math.Cos(rlat1) *
 				Math.Cos(rlat2) * Math.Cos(rtheta);
 			// For identical or nearly identical points, rounding can push the cosine just above 1,
-			// and Math.Acos then returns NaN instead of 0.
-			dist = Math.Acos(dist);
+			// so it is held at 1, where Math.Acos gives 0.
+			dist = Math.Acos(Math.Min(dist, 1));
 			dist = dist * 180 / Math.PI;
 			dist = dist * 60 * 1.1515;
 
@@ -679,8 +680,7 @@ namespace MeldeTia
 			try
 			{
 				// Status 8 is the "Cancelado por asociado" code. The SMS to the customer is sent
-				// only when codigo is 0. Any other codigo just closes the loading dialog with no
-				// message.
+				// only when codigo is 0. Any other codigo is shown as a failed operation.
 				OperResult<bool> responseTransaction = await _transServices.UpdateTransaction(new
 				{
 					idTransaction = _serviceSel.Historic.idTransaction,
@@ -703,6 +703,8 @@ namespace MeldeTia
 					await Look.Dialogs.AlertAsync("Éxito", "El servicio se ha cancelado exitosamente.");
 					await Navigation.PushModalAsync(new RootPage("Historial", false));
 				}
+				else
+					await Look.Dialogs.AlertAsync("Error", "Problemas durante la operacion, intentelo de nuevo.");
 			}
 			catch (Exception ex)
 			{

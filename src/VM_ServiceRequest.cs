@@ -254,7 +254,9 @@ namespace MeldeTia
             double dist =
                 Math.Sin(rlat1) * Math.Sin(rlat2) + Math.Cos(rlat1) *
                 Math.Cos(rlat2) * Math.Cos(rtheta);
-            dist = Math.Acos(dist);
+            // Rounding can push the cosine of two equal points just above 1; it is held at 1,
+            // where Acos gives 0.
+            dist = Math.Acos(Math.Min(dist, 1));
             dist = dist * 180 / Math.PI;
             // One degree of arc is 60 nautical miles, and 1.1515 turns that into statute miles. So
             // dist is in miles here, and the switch below only rescales it.

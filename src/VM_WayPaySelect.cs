@@ -523,14 +523,10 @@ namespace MeldeTia
 
                     if (position == null)
                     {
-                        // The last known location is null when the device has no cached fix. These
-                        // fixed coordinates are sent instead so the request always carries a
-                        // position.
-                        position = new Plugin.Geolocator.Abstractions.Position()
-                        {
-                            Latitude = 19.432579,
-                            Longitude = -99.132888,
-                        };
+                        // The last known location is null when the device has no cached fix. With
+                        // no position to send, nothing is requested.
+                        await Look.Dialogs.AlertAsync("Lo Sentimos", "No podemos obtener tu ubicación, por favor asegurate de que tu gps esta activo e intenta de nuevo.");
+                        return;
                     }
 
                     // Builds a pipe-separated id list, and its trailing pipe is trimmed in the
@@ -670,11 +666,8 @@ namespace MeldeTia
 
                     if (position == null)
                     {
-                        position = new Plugin.Geolocator.Abstractions.Position()
-                        {
-                            Latitude = 19.432579,
-                            Longitude = -99.132888,
-                        };
+                        await Look.Dialogs.AlertAsync("Lo Sentimos", "No podemos obtener tu ubicación, por favor asegurate de que tu gps esta activo e intenta de nuevo.");
+                        return;
                     }
 
                     // Stored globally before the request is built because the request, the second

@@ -57,6 +57,17 @@ namespace MeldeTia.Tests
         }
 
         [Fact]
+        public void The_salon_opens_a_service_whose_lines_are_missing()
+        {
+            using var backend = new Backend();
+            backend.Api.Store.customers.Add(new User { idCustom = 1, name = "Eva", lastname = "Mora", phone = "5553000001" });
+            backend.Api.Store.transactions.Add(new Api.StoredTransaction { id = 1, idCustom = 1, idSalon = 1, idAssociated = 1, status = 2 });
+            using var salon = backend.Staff("centro@salones.example", "salon123");
+            salon.Do("menu").Do("tap Historial").Expect("Servicio No. | 1").Do("tap 1").Expect("label: Eva Mora").Expect("label: Cancelar")
+                 .Do("tap Contactar").Expect("(calling 5553000001)");
+        }
+
+        [Fact]
         public void The_customer_cancels_and_the_associate_cannot_start_it()
         {
             using var backend = new Backend();

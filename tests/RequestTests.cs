@@ -10,9 +10,9 @@ namespace MeldeTia.Tests
         const string Near = "19.4326,-99.1332";
 
         /// <summary>The customer picks two hair services, adds a card and requests them.</summary>
-        internal static Phone Request(Backend backend, string email)
+        internal static Phone Request(Backend backend, string email, string gps = Near)
         {
-            var customer = backend.Customer(email, ("MELDETIA_GPS", Near));
+            var customer = gps == null ? backend.Customer(email) : backend.Customer(email, ("MELDETIA_GPS", gps));
             customer.Do("tap Cabello").Expect("row: Free | Tinte").Do("tap 1").Do("tap 2").Do("tap ico_gl_btn_solicita");
             return PayWithNewCard(customer);
         }
@@ -52,6 +52,21 @@ namespace MeldeTia.Tests
             Assert.DoesNotContain("alert:", customer.Since);
         }
     
+        [Fact]
+        public void A_request_needs_the_phones_position()
+        {
+            using var backend = new Backend();
+            using var customer = Request(backend, "eva@mail.example", null);
+            customer.Expect("alert: Lo Sentimos: No podemos obtener tu ubicación");
+            Assert.Empty(backend.Api.Store.transactions);
+        }
+
+        [Fact]
+        public void A_request_and_its_associate_at_one_place_are_no_distance_apart()
+        {
+            Assert.Equal(0, VM_ServiceRequest.DistanceTo(12.0, -99.1332, 12.0, -99.1332));
+        }
+
         [Fact]
         public void A_request_nobody_accepts_ends_cancelled_after_the_second_search()
         {

@@ -45,6 +45,19 @@ namespace MeldeTia.Tests
         }
 
         [Fact]
+        public void An_associate_goes_active_where_the_phone_is()
+        {
+            using var backend = new Backend();
+            // With no position known, the associate is told so and stays inactive.
+            using (var ana = backend.Staff("ana@asociados.example", "ana123"))
+                ana.Do("tap ico_gl_inactivated").Expect("alert: Lo Sentimos: No podemos obtener tu ubicación");
+            Assert.Equal("0", backend.Api.Store.associates.First().availability);
+            // South of the equator is a position like any other.
+            using var south = backend.Active("ana@asociados.example", "ana123", "-34.6037,-58.3816");
+            Assert.Equal(-34.6037, backend.Api.Store.associates.First().latitude);
+        }
+
+        [Fact]
         public void A_wrong_password_is_refused()
         {
             using var backend = new Backend();
