@@ -149,7 +149,7 @@ namespace MeldeTia
         #region Private Metodos
         /// <summary>
         /// This is started from the constructor without being awaited, so the view model is
-        /// returned before the list arrives; any failure is swallowed here.
+        /// returned before the list arrives; any failure is shown here.
         /// </summary>
         async void Start_LoadDefault()
         {
@@ -179,9 +179,9 @@ namespace MeldeTia
                 Look.Dialogs.HideLoading();
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await Look.Dialogs.AlertAsync("Exception", ex.Message);
             }
         }
 

@@ -99,9 +99,9 @@ namespace MeldeTia
         /// <summary>
         /// Nombre Salon
         /// </summary>
-        ImageSource text_SalonName;
+        string text_SalonName;
         public const string Text_SalonNamePropertyName = "Text_SalonName";
-        public ImageSource Text_SalonName
+        public string Text_SalonName
         {
             get
             {
@@ -246,8 +246,9 @@ namespace MeldeTia
 
                 Look.Dialogs.HideLoading();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                await Look.Dialogs.AlertAsync("Exception", ex.Message);
             }
         }
 

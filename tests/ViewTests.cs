@@ -116,6 +116,21 @@ namespace MeldeTia.Tests
         }
 
         [Fact]
+        public void The_map_shows_the_active_professionals()
+        {
+            using var backend = new Backend();
+            // The customer has requested nothing yet, so the map looks around the position 0, 0.
+            using var ana = backend.Active("ana@asociados.example", "ana123", "0.05,0.05");
+            using var phone = backend.Customer("eva@mail.example");
+            phone.Do("menu").Do("tap Mapa").Do("tap Profesionales").Expect("pin: Ana").Do("tap Ana");
+            System.Threading.Thread.Sleep(2000);
+            Assert.DoesNotContain("exception:", phone.Since);
+            // With no network the map's places do not load, and it says so.
+            backend.Api.Dispose();
+            phone.Do("menu").Do("tap Mapa").Expect("alert: Exception");
+        }
+
+        [Fact]
         public void Cards_are_checked_added_and_deleted()
         {
             using var backend = new Backend();

@@ -17,7 +17,7 @@ namespace MeldeTia.ViewModels
         readonly ISalonServices _salonServices;
         readonly IAssociatedServices _associateServices;
         Xamarin.Forms.INavigation Navigation;
-        List<Salon> _salons;
+        List<Salon> _salons = new List<Salon> ();
         ObservableCollection<IMapModel> _monkeys = new ObservableCollection<IMapModel> ();
         public event PropertyChangedEventHandler PropertyChanged;
         ICommand _showDetailCommand;
@@ -58,7 +58,8 @@ namespace MeldeTia.ViewModels
         async void ShowDetail (IMapModel selectedItem)
         {
             if (Look.Config.IsDroid) {
-                // _salons is filled only by the salon branch of LoadMonkeys.
+                // _salons is filled only by the salon branch of LoadMonkeys; for associates it
+                // stays empty.
                 foreach (var item in _salons) {
                     if (item.name == selectedItem.Name) {
                         await Navigation.PushAsync (new Page_SalonServices (item));
@@ -78,55 +79,62 @@ namespace MeldeTia.ViewModels
 
         async Task LoadMonkeys ()
         {
+            try {
+                // Each load replaces the places of the load before.
+                Monkeys.Clear ();
 
-            // typePin 1 shows associates; any other value shows active salons.
-            if (typePin == 1) {
-                Look.Dialogs.ShowLoading ();
-                var data = new { bussines = 2, limit = 0, time = 0 };
-                var allAssociates = await _associateServices.GetAllAssociates (data);
-                foreach (var associated in allAssociates.data) {
-                    // Pins are appended to the existing collection, and ObservableCollection
-                    // raises its own change events. With "#.##", a distance of 3.456 shows as "a
-                    // 3.46 km" and 0.5 as "a .5 km".
-                    Monkeys.Add (new MeldeTia.Models.Monkey {
-                        Name = associated.name,
-                        Location = new Location {
-                            Latitude = (double)associated.latitude,
-                            Longitude = (double)associated.longitude
-                        },
-                        Details = string.Format ("a {0} km", (associated.distance).ToString ("#.##")),
-                        ImageUrl = "http://lorempixel.com/30/30/",
-                        ImagePin = "look"
+                // typePin 1 shows associates; any other value shows active salons.
+                if (typePin == 1) {
+                    Look.Dialogs.ShowLoading ();
+                    var data = new { bussines = 2, limit = 0, time = 0 };
+                    var allAssociates = await _associateServices.GetAllAssociates (data);
+                    foreach (var associated in allAssociates.data) {
+                        // Pins are appended to the collection emptied above, and ObservableCollection
+                        // raises its own change events. With "#.##", a distance of 3.456 shows as "a
+                        // 3.46 km" and 0.5 as "a .5 km".
+                        Monkeys.Add (new MeldeTia.Models.Monkey {
+                            Name = associated.name,
+                            Location = new Location {
+                                Latitude = (double)associated.latitude,
+                                Longitude = (double)associated.longitude
+                            },
+                            Details = string.Format ("a {0} km", (associated.distance).ToString ("#.##")),
+                            ImageUrl = "http://lorempixel.com/30/30/",
+                            ImagePin = "look"
 
-                    });
+                        });
+
+                    }
+
+
+                    Look.Dialogs.HideLoading ();
+
+                } else {
+                    Look.Dialogs.ShowLoading ();
+                    var result = await _salonServices.GetActiveSalons ();
+                    _salons = result.data;
+                    foreach (var salon in _salons) {
+                        Monkeys.Add (new MeldeTia.Models.Monkey {
+                            Name = salon.name,
+                            Location = new Location {
+                                Latitude = (double)salon.latitude,
+                                Longitude = (double)salon.longitude
+                            },
+                            Details = string.Format ("a {0} km", (salon.distance).ToString ("#.##")),
+                            ImageUrl = salon.photo,
+                            ImagePin = "salon",
+                            Level = "l",
+                            IdSalon = salon.idSalon
+                        });
+
+                    }
+
+                    Look.Dialogs.HideLoading ();
 
                 }
-
-
-                Look.Dialogs.HideLoading ();
-
-            } else {
-                Look.Dialogs.ShowLoading ();
-                var result = await _salonServices.GetActiveSalons ();
-                _salons = result.data;
-                foreach (var salon in _salons) {
-                    Monkeys.Add (new MeldeTia.Models.Monkey {
-                        Name = salon.name,
-                        Location = new Location {
-                            Latitude = (double)salon.latitude,
-                            Longitude = (double)salon.longitude
-                        },
-                        Details = string.Format ("a {0} km", (salon.distance).ToString ("#.##")),
-                        ImageUrl = salon.photo,
-                        ImagePin = "salon",
-                        Level = "l",
-                        IdSalon = salon.idSalon
-                    });
-
-                }
-
-                Look.Dialogs.HideLoading ();
-
+            } catch (Exception ex) {
+                // A failed load, for example with no network, is shown and hides the loading.
+                await Look.Dialogs.AlertAsync ("Exception", ex.Message);
             }
         }
 
@@ -136,7 +144,7 @@ namespace MeldeTia.ViewModels
             // after LoadMonkeys finishes, so two timed reloads never overlap, and the chain stops
             // at the first check that finds isRepet false.
             Device.StartTimer (TimeSpan.FromSeconds (30), () => {
-                Task.Factory.StartNew (async () => {
+                Device.BeginInvokeOnMainThread (async () => {
                     await LoadMonkeys ();
                     Device.BeginInvokeOnMainThread (() => {
                         // This is checked on the main thread after each load, so clearing IsRepet
@@ -168,8 +176,10 @@ namespace MeldeTia.ViewModels
         public bool IsRepet {
             get { return isRepet; }
             set {
+                // Setting the value it already has starts nothing, so one timer chain runs.
+                if (isRepet == value)
+                    return;
                 isRepet = value;
-                // Each set to true starts its own timer chain.
                 if (isRepet) {
                     ScheduleWebRequest ();
                 }
