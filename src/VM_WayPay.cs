@@ -176,6 +176,7 @@ namespace MeldeTia
             }
             catch (Exception ex)
             {
+                await Look.Dialogs.AlertAsync("Exception", ex.Message);
             }
         }
 

@@ -251,7 +251,7 @@ namespace MeldeTia
         #region METODOS DE LA VISTA
         /// <summary>
         /// Started from the constructor as async void, so the constructor returns before the cards
-        /// load, and the catch below absorbs any failure.
+        /// load, and the catch below shows any failure.
         /// </summary>
         async void Start_LoadDefault()
         {
@@ -305,9 +305,9 @@ namespace MeldeTia
 
                 Look.Dialogs.HideLoading();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                await Look.Dialogs.AlertAsync("Exception", ex.Message);
             }
         }
 
@@ -365,9 +365,9 @@ namespace MeldeTia
 
                 Look.Dialogs.HideLoading();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                await Look.Dialogs.AlertAsync("Exception", ex.Message);
             }
         }
 
@@ -641,9 +641,10 @@ namespace MeldeTia
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 Look.Dialogs.HideLoading();
+                await Look.Dialogs.AlertAsync("Exception", ex.Message);
             }
         }
 
@@ -770,9 +771,10 @@ namespace MeldeTia
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 Look.Dialogs.HideLoading();
+                await Look.Dialogs.AlertAsync("Exception", ex.Message);
             }
         }
 
@@ -808,10 +810,9 @@ namespace MeldeTia
                     await _transactionServices.SendNotification(notification);
                 }
 
-                // The budget comes from the first search's associate list, not from
-                // resultFreelancers: 3 first-round associates give 9 polls, about 45 seconds,
-                // however many were found here.
-                int intents = transaction.associated.Count * 3;
+                // The budget comes from the associates found here: 3 of them give 9 polls, about
+                // 45 seconds, however many the first round notified.
+                int intents = resultFreelancers.data.Count * 3;
                 bool repet = true;
 
                 Device.StartTimer(TimeSpan.FromSeconds(5), () =>

@@ -76,6 +76,19 @@ namespace MeldeTia.Tests
             Assert.Equal(7, backend.Api.Store.transactions.Single().status);
         }
 
+        [Fact]
+        public void An_associate_who_goes_active_during_the_search_is_given_time_to_accept()
+        {
+            using var backend = new Backend();
+            using var ana = backend.Staff("ana@asociados.example", "ana123", ("MELDETIA_GPS", "19.4330,-99.1350"));
+            using var customer = Request(backend, "eva@mail.example");
+            for (int i = 0; i < 100 && backend.Api.Store.transactions.Count == 0; i++)
+                Thread.Sleep(100);
+            // The first search found nobody; the second one, five seconds later, finds Ana.
+            ana.Do("tap ico_gl_inactivated").Expect("label: Activo").Expect("Detalle Servicio", 40).Do("wait 6").Do("tap Aceptar").Expect("alert: Exito", 30);
+            customer.Expect("alert: Exito", 30);
+        }
+
         /// <summary>The salon, active, gets Eva's request from the map and picks Ana for it.</summary>
         internal static (Phone salon, Phone customer) SalonAccepts(Backend backend)
         {
