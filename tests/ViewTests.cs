@@ -181,6 +181,7 @@ namespace MeldeTia.Tests
             Assert.StartsWith("meldetia-customers-photos/1-", stored.Key);
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, stored.Value);
             // An upload that fails, here with no network, is reported.
+            phone.Expect("image: stream");
             backend.Api.Dispose();
             phone.Do("tap stream").Expect("alert: Exception", 90);
         }
