@@ -35,7 +35,11 @@ namespace MeldeTia.Host
             return Path.Combine(folder, name);
         }
 
-        public string GetSecret(string name) => File.Exists(PathOf(name)) ? File.ReadAllText(PathOf(name)) : null;
+        public string GetSecret(string name)
+        {
+            var path = PathOf(name);
+            return File.Exists(path) ? File.ReadAllText(path) : null;
+        }
 
         public void SetSecret(string name, string value) => File.WriteAllText(PathOf(name), value ?? "");
     }
