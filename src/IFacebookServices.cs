@@ -5,13 +5,13 @@ using System.Threading.Tasks;
 namespace MeldeTia
 {
 	/// <summary>
-	/// GetSessionFacebbok reports as a bool whether a Facebook session exists.
+	/// GetSessionFacebook reports as a bool whether a Facebook session exists.
 	/// </summary>
 	public interface IFacebookServices
 	{
 		
         Task GetLoginFacebook();
-		Task<bool> GetSessionFacebbok();
+		Task<bool> GetSessionFacebook();
 
 
 	}

@@ -20,7 +20,7 @@ namespace MeldeTia
         Xamarin.Forms.INavigation Navigation;
         private readonly IUserServices _userServices;
         private readonly IAssociatedServices _assServices;
-        private readonly ISalonServices _salonervices;
+        private readonly ISalonServices _salonServices;
         TransferUtility transferUtility;
         /// <summary>
         /// The menu of the flyout on screen, which shows the same photo; RootPage sets it.
@@ -43,7 +43,7 @@ namespace MeldeTia
         {
             _userServices = new UserServices();
             _assServices = new AssociatedServices();
-            _salonervices = new SalonServices();
+            _salonServices = new SalonServices();
             Navigation = navigation;
             Start_LoadDefault();
         }
@@ -56,7 +56,7 @@ namespace MeldeTia
             {
                 return command_Camera ?? (command_Camera = new Command(async () =>
                 {
-                    await Executecommand_Camera();
+                    await ExecuteCommand_Camera();
                 }));
             }
         }
@@ -225,7 +225,7 @@ namespace MeldeTia
                 }
                 else if (Globals.USRTYPE == 0)
                 {
-                    var ResSalon = await _salonervices.GetSalon(Globals.IDSALON);
+                    var ResSalon = await _salonServices.GetSalon(Globals.IDSALON);
                     _user.name = ResSalon.data.name;
                     // The salon record supplies no last name or interior number here, so fixed
                     // values fill them. An intNum of 0 shows as "0" in Text_Nint.
@@ -366,7 +366,7 @@ namespace MeldeTia
         /// TakePhotoAsync returns null when the user cancels, and then nothing is uploaded.
         /// CompressionQuality is on a 0–100 scale, so 10 keeps the file small.
         /// </summary>
-        private async Task Executecommand_Camera()
+        private async Task ExecuteCommand_Camera()
         {
             await Plugin.Media.CrossMedia.Current.Initialize();
 
@@ -415,7 +415,7 @@ namespace MeldeTia
             // Example: for IDCUSTOMER 42 the key is "42-" plus 32 hex digits plus ".png". The "N"
             // format has no hyphens. The new Guid makes each upload a new object, so earlier
             // photos are not overwritten.
-            string itemR = Globals.IDCUSTOMER + "-" + Guid.NewGuid().ToString("N") + ".png";
+            string photoKey = Globals.IDCUSTOMER + "-" + Guid.NewGuid().ToString("N") + ".png";
             // The storage keys come from the settings, never from the app itself; without them
             // the upload is sent unsigned.
             string _accessKeyId = Environment.GetEnvironmentVariable("MELDETIA_S3_KEY");
@@ -437,12 +437,12 @@ namespace MeldeTia
                 InputStream = file.GetStream(),
                 BucketName = NameBucket,
                 CannedACL = S3CannedACL.PublicRead,
-                Key = itemR
+                Key = photoKey
             };
 
             await transferUtility.UploadAsync(request);
             // This URL must use the same bucket name and key as the request above.
-            this.urlPhoto = "https://s3.amazonaws.com/meldetia-customers-photos/" + itemR;
+            this.urlPhoto = "https://s3.amazonaws.com/meldetia-customers-photos/" + photoKey;
             // Source_Photo was assigned before the upload, but the view is notified only once the
             // upload completes.
             OnPropertyChanged(Source_PhotoPropertyName);

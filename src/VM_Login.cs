@@ -150,7 +150,7 @@ namespace MeldeTia {
                         InsUpdSqliteValues();
                         Globals.NAME = RequestAsso.data.name;
                         Globals.LASTNAME = RequestAsso.data.lastname;
-                        Globals.URLPHOTOSUTOM = RequestAsso.data.photo;
+                        Globals.URLPHOTOCUSTOM = RequestAsso.data.photo;
                         Globals.ISAVAILABLE = String.IsNullOrEmpty(RequestAsso.data.availability) ? "0" : RequestAsso.data.availability;
                     }
                     else
@@ -160,7 +160,7 @@ namespace MeldeTia {
 
                         InsUpdSqliteValues();
                         Globals.NAME = requestSalon.data.name;
-                        Globals.URLPHOTOSUTOM = requestSalon.data.photo;
+                        Globals.URLPHOTOCUSTOM = requestSalon.data.photo;
                         Globals.ISAVAILABLE = String.IsNullOrEmpty(requestSalon.data.availability) ? "0" : requestSalon.data.availability;
                     }
                     Dialogs.HideLoading();
@@ -196,7 +196,7 @@ namespace MeldeTia {
                     var RequestUser = await _userServices.GetUser(1, Globals.IDCUSTOMER);
                     Globals.NAME = RequestUser.name;
                     Globals.LASTNAME = RequestUser.lastname;
-                    Globals.URLPHOTOSUTOM = results.mensaje;
+                    Globals.URLPHOTOCUSTOM = results.mensaje;
                     InsUpdSqliteValues();
                     Dialogs.HideLoading();
                     await Navigation.PushModalAsync(new RootPage());

@@ -95,7 +95,7 @@ namespace MeldeTia
         {
             // A null or empty URL falls back to the embedded default picture. Otherwise the string
             // converts implicitly to an ImageSource.
-            source_Photo = String.IsNullOrEmpty(Look.Globals.URLPHOTOSUTOM) ? ImageSource.FromResource("MeldeTia.Images.114.png") : Look.Globals.URLPHOTOSUTOM;
+            source_Photo = String.IsNullOrEmpty(Look.Globals.URLPHOTOCUSTOM) ? ImageSource.FromResource("MeldeTia.Images.114.png") : Look.Globals.URLPHOTOCUSTOM;
             OnPropertyChanged(Source_PhotoPropertyName);
 
             return;

@@ -33,7 +33,7 @@ namespace Look
         public static string ISAVAILABLE;
         public static string NAME;
         public static string LASTNAME;
-        public static string URLPHOTOSUTOM;
+        public static string URLPHOTOCUSTOM;
         public static string AWSARN;
         public static Xamarin.Forms.Maps.Position POSITION;
     }

@@ -71,7 +71,7 @@ namespace MeldeTia.Host
             await DependencyService.Get<IHelperServices>().ChangeRootAppPage("register", profile);
         }
 
-        public Task<bool> GetSessionFacebbok() => Task.FromResult(!string.IsNullOrEmpty(Setting));
+        public Task<bool> GetSessionFacebook() => Task.FromResult(!string.IsNullOrEmpty(Setting));
     }
 
     /// <summary>The socket subscription: keeps the lobby joined.</summary>
