@@ -23,10 +23,10 @@ namespace MeldeTia
                 // mensaje and data.
                 if (response.IsSuccessStatusCode)
                 {
-                    var content2 = await response.Content.ReadAsStringAsync();
+                    var body = await response.Content.ReadAsStringAsync();
                     // The body replaces the whole result; a JSON "null" body makes this method
                     // return null.
-                    result = JsonConvert.DeserializeObject<OperResult<string>>(content2);
+                    result = JsonConvert.DeserializeObject<OperResult<string>>(body);
                 }
             }
             catch (Exception ex)
@@ -54,8 +54,8 @@ namespace MeldeTia
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var content2 = await response.Content.ReadAsStringAsync();
-                    result = JsonConvert.DeserializeObject<OperResult<string>>(content2);
+                    var body = await response.Content.ReadAsStringAsync();
+                    result = JsonConvert.DeserializeObject<OperResult<string>>(body);
                 }
             }
             catch (Exception ex)
@@ -82,8 +82,8 @@ namespace MeldeTia
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var content2 = await response.Content.ReadAsStringAsync();
-                    result = JsonConvert.DeserializeObject<OperResult<string>>(content2);
+                    var body = await response.Content.ReadAsStringAsync();
+                    result = JsonConvert.DeserializeObject<OperResult<string>>(body);
                 }
             }
             catch (Exception ex)
@@ -109,8 +109,8 @@ namespace MeldeTia
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var content2 = await response.Content.ReadAsStringAsync();
-                    result = JsonConvert.DeserializeObject<OperResult<List<User>>>(content2);
+                    var body = await response.Content.ReadAsStringAsync();
+                    result = JsonConvert.DeserializeObject<OperResult<List<User>>>(body);
                 }
             }
             catch (Exception ex)

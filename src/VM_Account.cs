@@ -223,7 +223,7 @@ namespace MeldeTia
                     // A customer's own record, as the fiscal data page reads it.
                     _user = await _userServices.GetUser(1, Globals.IDCUSTOMER);
                 }
-                else if (Globals.USRTYPE == 0)
+                else if (Globals.USRTYPE == (int)Persistents.Type_User.Peluquero)
                 {
                     var ResSalon = await _salonServices.GetSalon(Globals.IDSALON);
                     _user.name = ResSalon.data.name;

@@ -137,16 +137,16 @@ namespace MeldeTia {
                 var results = await _assoServices.loginAssociated(_params);
                 if (results.codigo == 0) {
                     Globals.USRTYPE = results.data.type;
-                    if (Globals.USRTYPE != 0) {
+                    if (Globals.USRTYPE != (int)Persistents.Type_User.Peluquero) {
                         Globals.IDASSOCIATED = results.data.idAssociated;
                         Globals.IDSALON = results.data.idSalon;
-                        var _paramss = new
+                        var _associatedParams = new
                         {
                             type = 1,
                             idAssociated = Globals.IDASSOCIATED,
                             idSalon = Globals.IDSALON
                         };
-                        var RequestAsso = await _assoServices.GetAssociated(_paramss);
+                        var RequestAsso = await _assoServices.GetAssociated(_associatedParams);
                         InsUpdSqliteValues();
                         Globals.NAME = RequestAsso.data.name;
                         Globals.LASTNAME = RequestAsso.data.lastname;

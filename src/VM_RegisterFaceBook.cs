@@ -359,23 +359,23 @@ namespace MeldeTia
                             colony=text_Colony, cp=text_Cp,  email = text_mail, password = text_Pass,  faceId= Convert.ToInt64(_datafb.faceID) };
                         //llamada al ws para registrar
 
-                        OperResult<string> r = await this._userServices.RegisterUser(user);
+                        OperResult<string> _oper = await this._userServices.RegisterUser(user);
 
-                        // A codigo of 0 means success. On any other value, r.mensaje carries the
+                        // A codigo of 0 means success. On any other value, _oper.mensaje carries the
                         // text to show.
-                        if(r.codigo==0)
+                        if(_oper.codigo==0)
                         {
 
-                            // r.data holds the new customer id as text. This must be set before
+                            // _oper.data holds the new customer id as text. This must be set before
                             // GetUser, which reads it. Non-numeric text, or a value beyond the
                             // Int32 range, throws and is reported by the catch.
-                            Look.Globals.IDCUSTOMER = Convert.ToInt32(r.data);
+                            Look.Globals.IDCUSTOMER = Convert.ToInt32(_oper.data);
 
 
-                        var u = await this._userServices.GetUser(1, Look.Globals.IDCUSTOMER);
+                        var _user = await this._userServices.GetUser(1, Look.Globals.IDCUSTOMER);
 
 
-                            Look.Globals.NAME = u.name;
+                            Look.Globals.NAME = _user.name;
                             // The loading indicator is hidden before the next page opens so it
                             // does not stay over it.
                             Look.Dialogs.HideLoading();
@@ -387,10 +387,10 @@ namespace MeldeTia
                         }
                         else
                         {
-                            await Look.Dialogs.AlertAsync("Error", r.mensaje);
+                            await Look.Dialogs.AlertAsync("Error", _oper.mensaje);
                         }
 
-                        r = null;
+                        _oper = null;
                    
                     }
                 }
