@@ -277,9 +277,9 @@ namespace MeldeTia
                 result = null;
             }
 
-            catch (Exception ax)
+            catch (Exception ex)
             {
-                await Look.Dialogs.AlertAsync("Exception", ax.Message);
+                await Look.Dialogs.AlertAsync("Exception", ex.Message);
             }
             finally
             {
