@@ -139,7 +139,7 @@ namespace MeldeTia
                 // Both layouts bind the same view model properties, so the view model does not
                 // need to know which list is shown.
                 LServicesSalon.SetBinding(ItemsView<Cell>.ItemsSourceProperty, new Binding("Source_ListServices", mode: BindingMode.TwoWay));
-                LServicesSalon.SetBinding(ListView.SelectedItemProperty, new Binding("Service_Seleted", mode: BindingMode.TwoWay));
+                LServicesSalon.SetBinding(ListView.SelectedItemProperty, new Binding("Service_Selected", mode: BindingMode.TwoWay));
                 LServicesSalon.BackgroundColor = Color.Transparent;
                 LServicesSalon.SeparatorColor = Color.Transparent;
                 LServicesSalon.RowHeight = 240;
@@ -150,7 +150,7 @@ namespace MeldeTia
             {
                 LServices = new LV_HistoryServices();
                 LServices.SetBinding(ItemsView<Cell>.ItemsSourceProperty, new Binding("Source_ListServices", mode: BindingMode.TwoWay));
-                LServices.SetBinding(ListView.SelectedItemProperty, new Binding("Service_Seleted", mode: BindingMode.TwoWay));
+                LServices.SetBinding(ListView.SelectedItemProperty, new Binding("Service_Selected", mode: BindingMode.TwoWay));
                 LServices.BackgroundColor = Color.Transparent;
                 LServices.SeparatorColor = Color.Transparent;
                 LServices.RowHeight = 175;

@@ -53,34 +53,34 @@ namespace MeldeTia
 			get	{ return source_ListServices; }
 		}
 
-		// Service_Seleted
-		HistoricItem service_Seleted;
-		public const string Service_SeletedPropertyName = "Service_Seleted";
-		public HistoricItem Service_Seleted
+		// Service_Selected
+		HistoricItem service_Selected;
+		public const string Service_SelectedPropertyName = "Service_Selected";
+		public HistoricItem Service_Selected
 		{
 			set
 			{
-				service_Seleted = value;
+				service_Selected = value;
 
 				if (Globals.IDCUSTOMER != 0)
 				{
-					Navigation.PushAsync(new Page_ServiceDetail(service_Seleted));
+					Navigation.PushAsync(new Page_ServiceDetail(service_Selected));
 				}
 				else if (Globals.USRTYPE == 0)
 				{
-					Navigation.PushAsync(new Page_ServiceDetailSalon(service_Seleted));
+					Navigation.PushAsync(new Page_ServiceDetailSalon(service_Selected));
 				}
 				else
 				{
-					Navigation.PushAsync(new Page_ServiceDetailAssociated(service_Seleted));
+					Navigation.PushAsync(new Page_ServiceDetailAssociated(service_Selected));
 				}
 
 				// Cleared right after the page push so the getter returns null and the same item
 				// can be picked again.
-				service_Seleted = null;
+				service_Selected = null;
 			}
 
-			get	{ return service_Seleted; }
+			get	{ return service_Selected; }
 		}
 
 		#endregion
@@ -158,8 +158,8 @@ namespace MeldeTia
 		async Task NavigateLastService()
 		{
 			// Sets the field, not the property, so the setter does not push a page here.
-			service_Seleted = source_ListServices[0];
-			OnPropertyChanged(Service_SeletedPropertyName);
+			service_Selected = source_ListServices[0];
+			OnPropertyChanged(Service_SelectedPropertyName);
 		}
 
 		async Task ExecuteCommandVerifyUser()
