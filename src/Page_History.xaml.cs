@@ -133,7 +133,7 @@ namespace MeldeTia
             // A USRTYPE of 0 gets the salon layout with 240-unit rows; any other value gets the
             // customer layout with 175-unit rows. Only one of the two list fields is ever created
             // per page, so the other stays null.
-            if (Look.Globals.USRTYPE == 0 && Look.Globals.IDCUSTOMER == 0)
+            if (Look.Globals.USRTYPE == (int)Persistents.Type_User.Peluquero && Look.Globals.IDCUSTOMER == 0)
             {
                 LServicesSalon = new LV_HistoryServicesSalon();
                 // Both layouts bind the same view model properties, so the view model does not

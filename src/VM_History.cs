@@ -66,7 +66,7 @@ namespace MeldeTia
 				{
 					Navigation.PushAsync(new Page_ServiceDetail(service_Selected));
 				}
-				else if (Globals.USRTYPE == 0)
+				else if (Globals.USRTYPE == (int)Persistents.Type_User.Peluquero)
 				{
 					Navigation.PushAsync(new Page_ServiceDetailSalon(service_Selected));
 				}
@@ -124,7 +124,7 @@ namespace MeldeTia
 					if (_navigateLastService && source_ListServices.Count > 0)
 						await NavigateLastService();
 				}
-				else if (Globals.USRTYPE == 0)
+				else if (Globals.USRTYPE == (int)Persistents.Type_User.Peluquero)
 				{
 					OperResult<List<HistoricItem>>  res = await _servServices.GetHistorySalon(Globals.IDSALON);
 					source_ListServices = res.data;
@@ -182,7 +182,7 @@ namespace MeldeTia
 			{
 				// Only the associated history reloads; for a user type of 0 the search text
 				// changes nothing.
-				if (Globals.USRTYPE != 0)
+				if (Globals.USRTYPE != (int)Persistents.Type_User.Peluquero)
 				{
 					Dialogs.ShowLoading();
 					OperResult<List<HistoricItem>> res = await _servServices.GetHistoryAssociated(Globals.IDASSOCIATED);
