@@ -433,7 +433,7 @@ namespace MeldeTia
 
                                                                 // A count of 1 lands here, and its entry is read.
                                                                 // An empty list shows no image.
-                                                                var _pyra=((System.Collections.Generic.List<ServiceHistoric>)((dynamic)BindingContext).ServiceHistoric);
+                                                                var services=((System.Collections.Generic.List<ServiceHistoric>)((dynamic)BindingContext).ServiceHistoric);
                                                                 Sl_Wrap_Images.Children.Add(new CircleImage{
                                                                     BorderColor = Color.White,
                                                                     BorderThickness = 1,
@@ -441,7 +441,7 @@ namespace MeldeTia
                                                                     WidthRequest = 45,
                                                                     Aspect = Aspect.AspectFill,
                                                                     HorizontalOptions = LayoutOptions.Center,
-                                                                    Source = _pyra[0].photo,
+                                                                    Source = services[0].photo,
                                                                 }); 
 
                                                             }
