@@ -317,7 +317,7 @@ namespace MeldeTia
 						// Each button takes half of App.ScreenWidth, so the two together fill the
 						// bar; the width is read once, when the page is built.
 						HeightRequest = 54,
-						WidthRequest = (double)(App.ScreenWidth / 2),
+						WidthRequest = App.ScreenWidth / 2,
 						Children =
 						{
 							new Label{ 
@@ -335,7 +335,7 @@ namespace MeldeTia
 					},
 					new StackLayout{
 						HeightRequest = 54,
-						WidthRequest = (double)(App.ScreenWidth / 2),
+						WidthRequest = App.ScreenWidth / 2,
 						Children =
 						{
 							new Label{ 

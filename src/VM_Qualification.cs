@@ -288,7 +288,7 @@ namespace MeldeTia
 
 				_associated = _serviceSel.Associated;
 
-				Source_ImgAss = (ImageSource)_associated.photo;
+				Source_ImgAss = _associated.photo;
 		        OnPropertyChanged(Source_ImgAssPropertyName);
 
 				Text_NameAss = string.Format("{0} {1}",_associated.name,_associated.lastname);

@@ -363,7 +363,7 @@ namespace MeldeTia
 
                 // Straight-line distance in kilometres from the client's stored position to the
                 // professional's last reported position.
-                var totalDistance = DistanceTo(Convert.ToDouble(Look.Globals.POSITION.Latitude), Convert.ToDouble(Look.Globals.POSITION.Longitude), Convert.ToDouble(_associated.latitude), Convert.ToDouble(_associated.longitude));
+                var totalDistance = DistanceTo(Look.Globals.POSITION.Latitude, Look.Globals.POSITION.Longitude, _associated.latitude, _associated.longitude);
                 // Assumes 15 minutes per kilometre of straight-line distance, e.g. 2 km gives 30
                 // mins.
                 var tiempoTheoric = totalDistance * 15; 
@@ -447,7 +447,7 @@ namespace MeldeTia
         {
             try
             {
-                var response = await DependencyService.Get<ICallingServices>().CallingNumber(_associated.phone);
+                await DependencyService.Get<ICallingServices>().CallingNumber(_associated.phone);
             }
             catch (Exception ex)
             {
@@ -466,17 +466,9 @@ namespace MeldeTia
             {
                 Look.Dialogs.ShowLoadingWithMessage("Cancelando..");
 
-                int idTrans = _serviceSel.Historic.idTransaction;
-                int idAss = _serviceSel.Historic.idAssociated;
-                var posi = Look.Globals.POSITION;
-                double latCli = posi.Latitude;
-                double lonCli = posi.Longitude;
-                double latAss = _serviceSel.Associated.latitude;
-                double lonAss = _serviceSel.Associated.longitude;
-
                 // Copies the booking's current qualification and both positions, so the update
                 // carries them alongside the new Status.
-                var upTrans = new { IdTransaction=idTrans, IdAssociated=idAss, ClientLatitude= latCli, ClientLongitude=lonCli, AssociatedLatitude=latAss, AssociatedLongitude=lonAss, Signature="", Qualification=_serviceSel.Historic.qualification, Status=status};
+                var upTrans = new { IdTransaction=_serviceSel.Historic.idTransaction, IdAssociated=_serviceSel.Historic.idAssociated, ClientLatitude=Look.Globals.POSITION.Latitude, ClientLongitude=Look.Globals.POSITION.Longitude, AssociatedLatitude=_serviceSel.Associated.latitude, AssociatedLongitude=_serviceSel.Associated.longitude, Signature="", Qualification=_serviceSel.Historic.qualification, Status=status};
 
                 var respUPTrans = await _transServices.UpdateTransaction(upTrans);
 
