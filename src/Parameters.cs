@@ -5,9 +5,9 @@ namespace MeldeTia
     /// <summary>
     /// Body of manageSalon: the salon's availability, its id, the login type and the device token.
     /// </summary>
-    public class p<T1, T2, T3, T4>
+    public class SalonAvailability<T1, T2, T3, T4>
     {
-        public p(T1 availability, T2 idSalon, T3 type, T4 token)
+        public SalonAvailability(T1 availability, T2 idSalon, T3 type, T4 token)
         {
             this.availability = availability;
             this.idSalon = idSalon;
@@ -24,9 +24,9 @@ namespace MeldeTia
     /// <summary>
     /// Body of updateAssociated: the associate's availability, id, device token and position.
     /// </summary>
-    public class q<T1, T2, T3, T4, T5>
+    public class AssociatedAvailability<T1, T2, T3, T4, T5>
     {
-        public q(T1 availability, T2 idAssociated, T3 token, T4 latitude, T5 longitude)
+        public AssociatedAvailability(T1 availability, T2 idAssociated, T3 token, T4 latitude, T5 longitude)
         {
             this.availability = availability;
             this.idAssociated = idAssociated;

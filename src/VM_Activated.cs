@@ -162,8 +162,8 @@ namespace MeldeTia
 				// through the associate branch.
 				if (Look.Globals.USRTYPE == (int)Persistents.Type_User.Peluquero) {
 					//	Hacer Peticion POST Para actualizar la Disponiblidad
-					var _update = new p<string, int, int, string>(availabilitytemp, Look.Globals.IDSALON, (int)Persistents.Type_User.Peluquero, Persistents.values.Token);
-					var _result_Salon = await _salonServices.manageSalon<p<string, int, int, string>> (_update);
+					var _update = new SalonAvailability<string, int, int, string>(availabilitytemp, Look.Globals.IDSALON, (int)Persistents.Type_User.Peluquero, Persistents.values.Token);
+					var _result_Salon = await _salonServices.manageSalon<SalonAvailability<string, int, int, string>> (_update);
 
 					////	Ocultar Loading
 					Look.Dialogs.HideLoading ();
@@ -201,7 +201,7 @@ namespace MeldeTia
 						await App.socket.Suscribe(Globals.IDASSOCIATED.ToString());
 					}
 
-					var _ASoociated = new q<string, int, string, double, double>(availabilitytemp, Globals.IDASSOCIATED,
+					var _associated = new AssociatedAvailability<string, int, string, double, double>(availabilitytemp, Globals.IDASSOCIATED,
 						Globals.AWSARN, Globals.POSITION.Latitude, Globals.POSITION.Longitude);
 
 					var _result_Associated = new OperResult<bool>();
@@ -209,12 +209,12 @@ namespace MeldeTia
 					// When the AWSARN value in the payload is null or empty, the request is
 					// rebuilt with the session token in that field. Availability, id and
 					// coordinates carry over unchanged.
-					if (String.IsNullOrEmpty (_ASoociated.token)) {
-						var _ASoociated_http = new q<string, int, string, double, double>(_ASoociated.availability, _ASoociated.idAssociated,
+					if (String.IsNullOrEmpty (_associated.token)) {
+						var _associatedWithToken = new AssociatedAvailability<string, int, string, double, double>(_associated.availability, _associated.idAssociated,
 							Persistents.values.Token, Look.Globals.POSITION.Latitude, Look.Globals.POSITION.Longitude);
-						_result_Associated = await _associatedServices.UpdateAssociates<q<string, int, string, double, double>> (_ASoociated_http);
+						_result_Associated = await _associatedServices.UpdateAssociates<AssociatedAvailability<string, int, string, double, double>> (_associatedWithToken);
 					} else
-						_result_Associated = await _associatedServices.UpdateAssociates<q<string, int, string, double, double>> (_ASoociated);
+						_result_Associated = await _associatedServices.UpdateAssociates<AssociatedAvailability<string, int, string, double, double>> (_associated);
 
 					////	Ocultar Loading
 					Look.Dialogs.HideLoading ();

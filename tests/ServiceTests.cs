@@ -78,7 +78,7 @@ namespace MeldeTia.Tests
             var salon = (await salons.GetSalon(active.data[1].idSalon)).data;
             Assert.Equal(active.data[1].name, salon.name);
 
-            var stored = await salons.manageSalon(new p<string, int, int, string>("1", salon.idSalon, 0, "tok-salon"));
+            var stored = await salons.manageSalon(new SalonAvailability<string, int, int, string>("1", salon.idSalon, 0, "tok-salon"));
             Assert.True(stored.data);
             Assert.Equal("tok-salon", api.Store.salons.Single(s => s.idSalon == salon.idSalon).token);
 
@@ -102,7 +102,7 @@ namespace MeldeTia.Tests
             var team = await associates.GetAssociatedSalon(new { type = 3, offset = 0, id = salonLogin.data.idSalon });
             Assert.Equal(3, team.data.Count);
 
-            var updated = await associates.UpdateAssociates(new q<string, int, string, double, double>("1", ana.data.idAssociated, "tok-ana", 19.4330, -99.1350));
+            var updated = await associates.UpdateAssociates(new AssociatedAvailability<string, int, string, double, double>("1", ana.data.idAssociated, "tok-ana", 19.4330, -99.1350));
             Assert.Equal(0, updated.codigo);
             Look.Globals.POSITION = new Xamarin.Forms.Maps.Position(19.4326, -99.1332);
             var near = await associates.GetAllAssociates(new { });
