@@ -56,7 +56,7 @@ namespace MeldeTia
         public async Task<OperResult<Associated>> GetAssociated<T>(T generic)
         {
             OperResult<Associated> result = new OperResult<Associated>();
-            OperResult<List<Associated>> auxRe = new OperResult<List<Associated>>();
+            OperResult<List<Associated>> listResult = new OperResult<List<Associated>>();
 
             var content = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
             try
@@ -68,13 +68,13 @@ namespace MeldeTia
                     var cont = await respuesta.Content.ReadAsStringAsync();
 
                     // The reply is read as a list, even though a single associated is wanted.
-                    auxRe = JsonConvert.DeserializeObject<OperResult<List<Associated>>>(cont);
+                    listResult = JsonConvert.DeserializeObject<OperResult<List<Associated>>>(cont);
 
-                    result.codigo = auxRe.codigo;
-                    result.mensaje = auxRe.mensaje;
+                    result.codigo = listResult.codigo;
+                    result.mensaje = listResult.mensaje;
                     // An empty or missing list throws here. The catch below turns that into code
                     // 100 with null data.
-                    result.data = auxRe.data[0];
+                    result.data = listResult.data[0];
 
                 }
             }

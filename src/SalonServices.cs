@@ -31,10 +31,10 @@ namespace MeldeTia
                 if (respuesta.IsSuccessStatusCode)
                 {
                     var cont = await respuesta.Content.ReadAsStringAsync();
-                    var auxRe = JsonConvert.DeserializeObject<OperResult<List<Salon>>>(cont);
-                    result.codigo = auxRe.codigo;
-                    result.mensaje = auxRe.mensaje;
-                    result.data = auxRe.data[0];
+                    var listResult = JsonConvert.DeserializeObject<OperResult<List<Salon>>>(cont);
+                    result.codigo = listResult.codigo;
+                    result.mensaje = listResult.mensaje;
+                    result.data = listResult.data[0];
                 }
             }
             catch (Exception ex)
