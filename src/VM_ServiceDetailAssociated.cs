@@ -324,15 +324,15 @@ namespace MeldeTia
 		/// <returns></returns>
 		public static double DistanceTo(double lat1, double lon1, double lat2, double lon2, char unit = 'K')
 		{
-			// Spherical law of cosines on inputs in degrees, where deg2rad holds lat1 in radians.
+			// Spherical law of cosines on inputs in degrees, where rlat1 holds lat1 in radians.
 			// The central angle in degrees times 60 gives nautical miles, and times 1.1515 gives
 			// statute miles. For example, 1 degree of latitude apart gives 69.09 miles, which K
 			// turns into about 111.2 km and N into about 60.0 nautical miles.
-			double deg2rad = (Math.PI * lat1) / 180.0;
-			double lat22 = (Math.PI * lat2) / 180.0;
-			double d = lon1 - lon2;
-			double theta = (Math.PI * d) / 180.0;
-			double dist = Math.Sin(deg2rad) * Math.Sin(lat22) + Math.Cos(deg2rad) * Math.Cos(lat22) * Math.Cos(theta);
+			double rlat1 = (Math.PI * lat1) / 180.0;
+			double rlat2 = (Math.PI * lat2) / 180.0;
+			double theta = lon1 - lon2;
+			double rtheta = (Math.PI * theta) / 180.0;
+			double dist = Math.Sin(rlat1) * Math.Sin(rlat2) + Math.Cos(rlat1) * Math.Cos(rlat2) * Math.Cos(rtheta);
 			// Rounding can push the cosine of two equal points just above 1; it is held at 1.
 			dist = Math.Acos(Math.Min(dist, 1));
 			dist = (dist * 180) / Math.PI;
