@@ -282,13 +282,12 @@ namespace MeldeTia
 
 				// Wraps the single appointment in a list so the list view shows just this one.
 				// ExecuteCommandRefresh replaces it with the full history.
-				var source_listServices = new List<HistoricItem> { this._serviceSel };
-				this.source_ListServices = source_listServices;
+				this.source_ListServices = new List<HistoricItem> { this._serviceSel };
 				this.OnPropertyChanged(Source_ListServicesPropertyName);
 
 				this._customerSel = this._serviceSel.Customer;
 
-				this.source_ImgAss = (ImageSource)this._customerSel.photoURI;
+				this.source_ImgAss = this._customerSel.photoURI;
 				this.OnPropertyChanged(Source_ImgAssPropertyName);
 
 				this.text_NameAss = string.Format("{0} {1}", this._customerSel.name, this._customerSel.lastname);
@@ -616,7 +615,6 @@ namespace MeldeTia
 		{
 			try
 			{
-				var param = this;
 				string url = "";
 				// Both platform branches build the same URL from Historic.latitude_c/longitude_c.
 				// On any other platform url stays "", new Uri throws, and the catch shows the
@@ -624,13 +622,13 @@ namespace MeldeTia
 				Device.OnPlatform(iOS: () =>
 				{
 					url = string.Format("http://maps.google.com/maps?q=loc:{0},{1}",
-					param._serviceSel.Historic.latitude_c,
-					param._serviceSel.Historic.longitude_c);
+					this._serviceSel.Historic.latitude_c,
+					this._serviceSel.Historic.longitude_c);
 				}, Android: () =>
 				{
 					url = string.Format("http://maps.google.com/maps?q=loc:{0},{1}",
-					param._serviceSel.Historic.latitude_c,
-					param._serviceSel.Historic.longitude_c);
+					this._serviceSel.Historic.latitude_c,
+					this._serviceSel.Historic.longitude_c);
 				});
 				Device.OpenUri(new System.Uri(url));
 			}

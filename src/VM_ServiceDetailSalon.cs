@@ -600,8 +600,8 @@ namespace MeldeTia
 				// Estimated arrival is the straight-line km from the device position to the job's
 				// customer coordinates times 15, a flat 15 minutes per km. Convert.ToInt32 rounds
 				// to the nearest whole minute, so 2.45 km gives 36.75 and shows "37 mins".
-				int distanceKM = Convert.ToInt32(DistanceTo(Convert.ToDouble(Look.Globals.POSITION.Latitude), Convert.ToDouble(Look.Globals.POSITION.Longitude), Convert.ToDouble(_serviceSel.Historic.latitude_c), Convert.ToDouble(_serviceSel.Historic.longitude_c), 'K') * 15);
-				text_Arrived = string.Format("{0} mins", distanceKM);
+				int arrivalMinutes = Convert.ToInt32(DistanceTo(Look.Globals.POSITION.Latitude, Look.Globals.POSITION.Longitude, _serviceSel.Historic.latitude_c, _serviceSel.Historic.longitude_c, 'K') * 15);
+				text_Arrived = string.Format("{0} mins", arrivalMinutes);
 				OnPropertyChanged(Text_ArrivedPropertyName);
 			}
 			catch (Exception ex)
