@@ -591,7 +591,7 @@ namespace MeldeTia
 
 			try
 			{
-				if (Look.Globals.USRTYPE == 0)
+				if (Look.Globals.USRTYPE == (int)Persistents.Type_User.Peluquero)
 				{
 					Look.Dialogs.ShowLoading();
 					var result_history = await this._servServices.GetHistory(Look.Globals.IDASSOCIATED);

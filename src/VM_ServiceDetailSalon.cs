@@ -829,7 +829,7 @@ namespace MeldeTia
 			try
 			{
 				// With USRTYPE 0 nothing is loaded and the single-job list stays.
-				if (Look.Globals.USRTYPE != 0)
+				if (Look.Globals.USRTYPE != (int)Persistents.Type_User.Peluquero)
 				{
 					Look.Dialogs.ShowLoading();
 					OperResult<List<HistoricItem>> result2 = await _servServices.GetHistory(Look.Globals.IDASSOCIATED);
