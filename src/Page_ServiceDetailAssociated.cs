@@ -428,7 +428,7 @@ namespace MeldeTia
 			// IsVisible_Address hides the warning banner and the address as one block.
 			warningStack.SetBinding (StackLayout.IsVisibleProperty, "IsVisible_Address");
 
-			var separatorInitalPage = new StackLayout {
+			var separatorInitialPage = new StackLayout {
 				HorizontalOptions 	= LayoutOptions.FillAndExpand,
 				HeightRequest     	= 1,
 				BackgroundColor   	= Color.FromHex("#c7c7c7")
