@@ -20,13 +20,13 @@ namespace MeldeTia
 		{
 			public CustomCellLook()
 			{
-				var sl = new StackLayout
+				var cellWrapper = new StackLayout
 				{
 					HorizontalOptions = LayoutOptions.FillAndExpand,
 					Padding = new Thickness(0, 0, 0, 10)
 				};
 
-				var sl02 = new StackLayout
+				var vWrapper = new StackLayout
 				{
 					HorizontalOptions = LayoutOptions.FillAndExpand,
 					VerticalOptions = LayoutOptions.FillAndExpand,
@@ -35,7 +35,7 @@ namespace MeldeTia
 					Padding = new Thickness(1)
 				};
 
-				var sl03 = new StackLayout
+				var hWrapper = new StackLayout
 				{
 					HorizontalOptions = LayoutOptions.FillAndExpand,
 					VerticalOptions = LayoutOptions.FillAndExpand,
@@ -45,7 +45,7 @@ namespace MeldeTia
 				};
 
 				//Top imagen
-				var Img_ = new CircleImage
+				var Img_Photo = new CircleImage
 				{
 					BorderColor = Xamarin.Forms.Color.White,
 					BorderThickness = 1,
@@ -56,7 +56,7 @@ namespace MeldeTia
 				};
 				// Binds by path "photo"; an item without that property leaves the image empty
 				// instead of throwing.
-				Img_.SetBinding(Xamarin.Forms.Image.SourceProperty, "photo");
+				Img_Photo.SetBinding(Xamarin.Forms.Image.SourceProperty, "photo");
 
 				var Lbl_Name = new Label()
 				{
@@ -77,13 +77,13 @@ namespace MeldeTia
 					}
 				};
 
-				// Nesting gives a 1-unit grey frame (sl02 padding) around the white row, with 10
+				// Nesting gives a 1-unit grey frame (vWrapper padding) around the white row, with 10
 				// units of space below each row.
-				sl03.Children.Add(Img_);
-				sl03.Children.Add(Lbl_Name);
-				sl02.Children.Add(sl03);
-				sl.Children.Add(sl02);
-				View = sl;
+				hWrapper.Children.Add(Img_Photo);
+				hWrapper.Children.Add(Lbl_Name);
+				vWrapper.Children.Add(hWrapper);
+				cellWrapper.Children.Add(vWrapper);
+				View = cellWrapper;
 			}
 		}
 	} 

@@ -195,10 +195,10 @@ namespace MeldeTia
 				HeightRequest = 24
 			};
 
-			TapGestureRecognizer Tg_RetService = new TapGestureRecognizer();
+			TapGestureRecognizer Tg_GoCalif = new TapGestureRecognizer();
 			// The tap target is only the label text, not the star image or the rest of the row, so
 			// taps beside the text do nothing.
-			Tg_RetService.SetBinding (TapGestureRecognizer.CommandProperty, new Binding ("Command_GoCalif", BindingMode.OneWay));
+			Tg_GoCalif.SetBinding (TapGestureRecognizer.CommandProperty, new Binding ("Command_GoCalif", BindingMode.OneWay));
 			Label Calif_Text = new Label {
 				Text = "Ir a calificar servicio",
 				LineBreakMode = LineBreakMode.TailTruncation,
@@ -208,7 +208,7 @@ namespace MeldeTia
 				FontSize = Device.GetNamedSize (NamedSize.Small,typeof(Label))
 			};
 
-			Calif_Text.GestureRecognizers.Add (Tg_RetService);
+			Calif_Text.GestureRecognizers.Add (Tg_GoCalif);
 			SL_Calif.Children.Add (Calif_Image);
 			SL_Calif.Children.Add (Calif_Text);
 			// The rating row and its separator below are bound to two separate flags,
