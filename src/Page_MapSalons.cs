@@ -31,13 +31,13 @@ namespace MeldeTia
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand
                 };
-                vm.Monkeys.CollectionChanged += (sender, e) =>
+                vm.Places.CollectionChanged += (sender, e) =>
                 {
                     map.Pins.Clear();
-                    var pins = vm.Monkeys.ToPins();
+                    var pins = vm.Places.ToPins();
                     for (int i = 0; i < pins.Count; i++)
                     {
-                        var place = vm.Monkeys[i];
+                        var place = vm.Places[i];
                         pins[i].MarkerClicked += (s, a) => vm.ShowDetailCommand.Execute(place);
                         map.Pins.Add(pins[i]);
                     }

@@ -18,10 +18,10 @@ namespace MeldeTia.ViewModels
         readonly IAssociatedServices _associateServices;
         Xamarin.Forms.INavigation Navigation;
         List<Salon> _salons = new List<Salon> ();
-        ObservableCollection<IMapModel> _monkeys = new ObservableCollection<IMapModel> ();
+        ObservableCollection<IMapModel> _places = new ObservableCollection<IMapModel> ();
         public event PropertyChangedEventHandler PropertyChanged;
         ICommand _showDetailCommand;
-        ICommand _loadMonkeysCommand;
+        ICommand _loadPlacesCommand;
 
         public MapViewModel (int typepin, INavigation navigation)
         {
@@ -31,15 +31,15 @@ namespace MeldeTia.ViewModels
             Navigation = navigation;
             // The load is started without being awaited, so the constructor returns before any pin
             // is added.
-            LoadMonkeys ();
+            LoadPlaces ();
 
         }
 
-        public ObservableCollection<IMapModel> Monkeys {
-            get { return _monkeys; }
+        public ObservableCollection<IMapModel> Places {
+            get { return _places; }
             set {
-                _monkeys = value;
-                PropertyChanged?.Invoke (this, new PropertyChangedEventArgs (nameof (Monkeys)));
+                _places = value;
+                PropertyChanged?.Invoke (this, new PropertyChangedEventArgs (nameof (Places)));
             }
         }
 
@@ -47,9 +47,9 @@ namespace MeldeTia.ViewModels
             _showDetailCommand ?? (_showDetailCommand =
                 new Command (m => ShowDetail ((IMapModel)m)));
 
-        public ICommand LoadMonkeysCommand =>
-            _loadMonkeysCommand ?? (_loadMonkeysCommand =
-                new Command(async () => await LoadMonkeys()));
+        public ICommand LoadPlacesCommand =>
+            _loadPlacesCommand ?? (_loadPlacesCommand =
+                new Command(async () => await LoadPlaces()));
 
         /// <summary>
         /// On Android the pin is matched to a salon by name, elsewhere by IdSalon; every salon that
@@ -58,7 +58,7 @@ namespace MeldeTia.ViewModels
         async void ShowDetail (IMapModel selectedItem)
         {
             if (Look.Config.IsDroid) {
-                // _salons is filled only by the salon branch of LoadMonkeys; for associates it
+                // _salons is filled only by the salon branch of LoadPlaces; for associates it
                 // stays empty.
                 foreach (var item in _salons) {
                     if (item.name == selectedItem.Name) {
@@ -77,11 +77,11 @@ namespace MeldeTia.ViewModels
             }
         }
 
-        async Task LoadMonkeys ()
+        async Task LoadPlaces ()
         {
             try {
                 // Each load replaces the places of the load before.
-                Monkeys.Clear ();
+                Places.Clear ();
 
                 // typePin 1 shows associates; any other value shows active salons.
                 if (typePin == 1) {
@@ -92,7 +92,7 @@ namespace MeldeTia.ViewModels
                         // Pins are appended to the collection emptied above, and ObservableCollection
                         // raises its own change events. With "#.##", a distance of 3.456 shows as "a
                         // 3.46 km" and 0.5 as "a .5 km".
-                        Monkeys.Add (new MeldeTia.Models.Monkey {
+                        Places.Add (new MeldeTia.Models.Monkey {
                             Name = associated.name,
                             Location = new Location {
                                 Latitude = (double)associated.latitude,
@@ -114,7 +114,7 @@ namespace MeldeTia.ViewModels
                     var result = await _salonServices.GetActiveSalons ();
                     _salons = result.data;
                     foreach (var salon in _salons) {
-                        Monkeys.Add (new MeldeTia.Models.Monkey {
+                        Places.Add (new MeldeTia.Models.Monkey {
                             Name = salon.name,
                             Location = new Location {
                                 Latitude = (double)salon.latitude,
@@ -141,11 +141,11 @@ namespace MeldeTia.ViewModels
         async Task ScheduleWebRequest ()
         {
             // The callback returns false, so each timer fires once; the next one is started only
-            // after LoadMonkeys finishes, so two timed reloads never overlap, and the chain stops
+            // after LoadPlaces finishes, so two timed reloads never overlap, and the chain stops
             // at the first check that finds isRepet false.
             Device.StartTimer (TimeSpan.FromSeconds (30), () => {
                 Device.BeginInvokeOnMainThread (async () => {
-                    await LoadMonkeys ();
+                    await LoadPlaces ();
                     Device.BeginInvokeOnMainThread (() => {
                         // This is checked on the main thread after each load, so clearing IsRepet
                         // ends the chain after the reload in progress.
