@@ -24,7 +24,7 @@ namespace MeldeTia
             try
             {
                 // The categories endpoint takes no query parameters.
-                Uri uri = new Uri(ApiAddress.Resolve(string.Format("{0}", "https://api.service.example/prod/Service/getCategories")));
+                Uri uri = new Uri(ApiAddress.Resolve("https://api.service.example/prod/Service/getCategories"));
                 var response = await GetCustomHttpClient().GetAsync(uri);
 
                 // On a non-success status the default result is returned as is, with no error code

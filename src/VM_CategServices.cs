@@ -234,7 +234,7 @@ namespace MeldeTia
                 {
                     // The total is summed as decimal, e.g. services priced 150 and 80.5 show "$
                     // 230.5".
-                    totalToPayToService += (decimal)currServ.priceTotal;
+                    totalToPayToService += currServ.priceTotal;
                 }
 
                 text_PriceServices = string.Format("$ {0}", totalToPayToService);

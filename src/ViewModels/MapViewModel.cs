@@ -95,8 +95,8 @@ namespace MeldeTia.ViewModels
                         Places.Add (new MeldeTia.Models.Monkey {
                             Name = associated.name,
                             Location = new Location {
-                                Latitude = (double)associated.latitude,
-                                Longitude = (double)associated.longitude
+                                Latitude = associated.latitude,
+                                Longitude = associated.longitude
                             },
                             Details = string.Format ("a {0} km", (associated.distance).ToString ("#.##")),
                             ImageUrl = "http://lorempixel.com/30/30/",
@@ -117,8 +117,8 @@ namespace MeldeTia.ViewModels
                         Places.Add (new MeldeTia.Models.Monkey {
                             Name = salon.name,
                             Location = new Location {
-                                Latitude = (double)salon.latitude,
-                                Longitude = (double)salon.longitude
+                                Latitude = salon.latitude,
+                                Longitude = salon.longitude
                             },
                             Details = string.Format ("a {0} km", (salon.distance).ToString ("#.##")),
                             ImageUrl = salon.photo,
