@@ -37,7 +37,7 @@ namespace MeldeTia
                     #endregion
                 };
 
-                Label __categoryNameLabel = new Label
+                Label categoryNameLabel = new Label
                 {
                     #region Initial Values
                     VerticalOptions = LayoutOptions.FillAndExpand,
@@ -50,9 +50,9 @@ namespace MeldeTia
                 };
                 // Binds to Category.description by name; renaming that property blanks the label
                 // without any error.
-                __categoryNameLabel.SetBinding(Label.TextProperty, "description");
+                categoryNameLabel.SetBinding(Label.TextProperty, "description");
                 
-                stackLayout.Children.Add(__categoryNameLabel);
+                stackLayout.Children.Add(categoryNameLabel);
 
                 View = stackLayout;
             }

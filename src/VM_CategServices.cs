@@ -32,7 +32,7 @@ namespace MeldeTia
 
         Category _catSel;
 
-        List<CategoryService> _salonServicesSelected;
+        List<CategoryService> _categServicesSelected;
         #endregion
 
         Command commandVerifyUser;
@@ -45,7 +45,7 @@ namespace MeldeTia
 
             _catServices = new CategoryServices();
             Navigation = navigation;
-            _salonServicesSelected = new List<CategoryService>();
+            _categServicesSelected = new List<CategoryService>();
             Start_LoadDefault();
         }
         #endregion
@@ -127,7 +127,7 @@ namespace MeldeTia
             // again to unpick it; null is ignored.
             set { selectedService = value;
                 if (selectedService != null) {
-                    ManagerSalonServices(selectedService);
+                    ManagerCategServices(selectedService);
                 }
             }
         }
@@ -196,19 +196,19 @@ namespace MeldeTia
             }
         }
 
-        public void ManagerSalonServices(CategoryService service)
+        public void ManagerCategServices(CategoryService service)
         {
-            if (_salonServicesSelected != null)
+            if (_categServicesSelected != null)
             {
                 // Picking works as a toggle matched by idCatService: picking a service already in
                 // the list takes it out, otherwise it is added.
-                if (_salonServicesSelected.Exists(x => x.idCatService == service.idCatService))
+                if (_categServicesSelected.Exists(x => x.idCatService == service.idCatService))
                 {
-                    _salonServicesSelected.Remove(service);
+                    _categServicesSelected.Remove(service);
                 }
                 else
                 {
-                    _salonServicesSelected.Add(service);
+                    _categServicesSelected.Add(service);
                 }
             }
 
@@ -219,18 +219,18 @@ namespace MeldeTia
         {
             // With nothing picked, the summary panel is only hidden; the count and price texts
             // keep their last values until the next pick.
-            if (_salonServicesSelected.Count > 0)
+            if (_categServicesSelected.Count > 0)
             {
                 //Muestra SL_Car
                 isVisible_SLCar = true;
                 OnPropertyChanged(IsVisible_SLCarPropertyName);
 
                 //Muestra Cantidad
-                text_CountServices = string.Format("Costo Total {0} Servicios", _salonServicesSelected.Count);
+                text_CountServices = string.Format("Costo Total {0} Servicios", _categServicesSelected.Count);
                 OnPropertyChanged(Text_CountServicesPropertyName);
 
                 decimal totalToPayToService = 0;    
-                foreach (var currServ in _salonServicesSelected)
+                foreach (var currServ in _categServicesSelected)
                 {
                     // The total is summed as decimal, e.g. services priced 150 and 80.5 show "$
                     // 230.5".
@@ -254,9 +254,9 @@ namespace MeldeTia
 
             try
             {
-                if (_salonServicesSelected != null)
+                if (_categServicesSelected != null)
                 {
-                    var count = _salonServicesSelected.Count;
+                    var count = _categServicesSelected.Count;
                     // Only one or two picked services go on to payment; an empty pick and three or
                     // more both get the same alert.
                     if (count == 0 || count > 2)
@@ -265,7 +265,7 @@ namespace MeldeTia
                     }
                     else {
                         // The payment page receives this same list instance, not a copy.
-                        await Navigation.PushAsync(new Page_WayPaySelect(_salonServicesSelected));
+                        await Navigation.PushAsync(new Page_WayPaySelect(_categServicesSelected));
                     }
                 }
             }

@@ -337,7 +337,7 @@ namespace MeldeTia
                     }
                 }
             }
-            catch (Exception hex)
+            catch (Exception ex)
             {
                 Look.Dialogs.HideLoading();
             }
