@@ -176,23 +176,23 @@ namespace MeldeTia
 			};
 
 
-			StackLayout SLc = new StackLayout 
+			StackLayout SL_Totals = new StackLayout 
 			{
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				VerticalOptions = LayoutOptions.FillAndExpand,
 				Orientation = StackOrientation.Vertical
 			};
 
-			Label Label_Counterc = new Label
+			Label Label_CountServices = new Label
 			{
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				VerticalOptions = LayoutOptions.FillAndExpand,
 				VerticalTextAlignment = TextAlignment.Center
 			};
-			Label_Counterc.SetBinding (Label.TextProperty, "Text_CountServices");
+			Label_CountServices.SetBinding (Label.TextProperty, "Text_CountServices");
 
 
-			Label Label_Cptrc = new Label
+			Label Label_PriceServices = new Label
 			{
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				VerticalOptions = LayoutOptions.FillAndExpand,
@@ -200,13 +200,13 @@ namespace MeldeTia
 				TextColor = Look.Colors.LookRed
 			};
 
-			Label_Cptrc.SetBinding (Label.TextProperty, "Text_PriceServices");
+			Label_PriceServices.SetBinding (Label.TextProperty, "Text_PriceServices");
 
 
-			SLc.Children.Add( Label_Counterc);
-			SLc.Children.Add(Label_Cptrc);
+			SL_Totals.Children.Add( Label_CountServices);
+			SL_Totals.Children.Add(Label_PriceServices);
 
-			StackLayout SL_Cont1c = new StackLayout() 
+			StackLayout SL_ConteRequest = new StackLayout() 
 			{
 				HorizontalOptions = LayoutOptions.EndAndExpand,
 				VerticalOptions = LayoutOptions.CenterAndExpand,
@@ -221,18 +221,19 @@ namespace MeldeTia
 			};
 			Image_SolicitarCar.GestureRecognizers.Add(tLook_ServiceRequest);
 
-			SL_Cont1c.Children.Add (Image_SolicitarCar);
+			SL_ConteRequest.Children.Add (Image_SolicitarCar);
 
 
-			SL_ConteWhite.Children.Add(SLc);
-			SL_ConteWhite.Children.Add(SL_Cont1c);
+			SL_ConteWhite.Children.Add(SL_Totals);
+			SL_ConteWhite.Children.Add(SL_ConteRequest);
 
 			SL_ConteTotal.Children.Add (SL_ConteWhite);
 			// The whole count, price and request strip is shown or hidden by IsVisible_SLCar.
 			SL_ConteTotal.SetBinding (VisualElement.IsVisibleProperty,"IsVisible_SLCar");
 
-			// SL_Contey holds the second request button but is not added to root either.
-			StackLayout SL_Contey = new StackLayout 
+			// SL_ConteRequestButton holds the second request button but is not added to root
+			// either.
+			StackLayout SL_ConteRequestButton = new StackLayout 
 			{
 				HorizontalOptions = LayoutOptions.CenterAndExpand,
 				Orientation = StackOrientation.Horizontal,
@@ -252,7 +253,7 @@ namespace MeldeTia
 			};
 			Image_SolicitarCar2.GestureRecognizers.Add(tLook_ServiceRequest2);
 
-			SL_Contey.Children.Add (Image_SolicitarCar2);
+			SL_ConteRequestButton.Children.Add (Image_SolicitarCar2);
 
 
 			// Order here is top-to-bottom order on screen: header, service list, then the totals
