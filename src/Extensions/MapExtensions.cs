@@ -12,10 +12,10 @@ namespace MeldeTia.Extensions {
         }
 
         public static Pin AsPin(this IMapModel item) {
-            var l = item.Location;
+            var location = item.Location;
             // A missing location falls back to Models.Location.DefaultPosition instead of failing,
             // so every item still gets a pin.
-            var pos = l == null ? Models.Location.DefaultPosition : new Position(l.Latitude, l.Longitude);
+            var pos = location == null ? Models.Location.DefaultPosition : new Position(location.Latitude, location.Longitude);
             return new Pin {
                 Label = item.Name, 
                 Address = item.Details,
