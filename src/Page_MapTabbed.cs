@@ -5,7 +5,7 @@ namespace MeldeTia
 	public class Page_MapTabbed : TabbedPage
 	{
         /// <summary>
-        /// Tabs are not added here; only title and bar colours are set.
+        /// The salons' map and the professionals' map as two tabs, under one title and bar colours.
         /// </summary>
         public Page_MapTabbed()
         {
