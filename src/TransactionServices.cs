@@ -18,33 +18,33 @@ namespace MeldeTia
 
         public async Task<OperResult<int>> InsertTransaction<T>(T generic)
         {
-            StringContent w;
-            OperResult<int> m = new OperResult<int>();
+            StringContent content;
+            OperResult<int> result = new OperResult<int>();
 
-            w = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
+            content = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/dev/Service/insertTransaction"), w);
+                HttpResponseMessage response = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/dev/Service/insertTransaction"), content);
 
                 // A non-success status neither throws nor sets an error code here, so the caller
                 // gets the freshly constructed result with its default fields.
-                if (respose.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode)
                 {
-                    var myJson = await respose.Content.ReadAsStringAsync();
+                    var myJson = await response.Content.ReadAsStringAsync();
                     // The server's own result replaces the local one whole, so its code, message
                     // and data pass through unchanged.
-                    m = JsonConvert.DeserializeObject<OperResult<int>>(myJson);
+                    result = JsonConvert.DeserializeObject<OperResult<int>>(myJson);
                 }
             }
             catch (Exception ex)
             {
-                m.mensaje = ex.Message;
-                m.codigo = 100;
-                m.data = 0;
+                result.mensaje = ex.Message;
+                result.codigo = 100;
+                result.data = 0;
             }
 
-            return m;
+            return result;
         }
 
         /// <summary>
@@ -53,153 +53,153 @@ namespace MeldeTia
         /// </summary>
         public async Task<TransAssciates> InsertTransactionLook<T>(T generic)
         {
-            StringContent w;
-            TransAssciates m = new TransAssciates();
+            StringContent content;
+            TransAssciates result = new TransAssciates();
 
-            w = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
+            content = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/dev/Service/insertTransaction"), w);
+                HttpResponseMessage response = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/dev/Service/insertTransaction"), content);
 
-                if (respose.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode)
                 {
-                    var myJson = await respose.Content.ReadAsStringAsync();
-                    m = JsonConvert.DeserializeObject<TransAssciates>(myJson);
+                    var myJson = await response.Content.ReadAsStringAsync();
+                    result = JsonConvert.DeserializeObject<TransAssciates>(myJson);
                 }
             }
             catch (Exception ex)
             {
-                m.mensaje = ex.Message;
-                m.codigo = 100;
-                m.data = 0;
+                result.mensaje = ex.Message;
+                result.codigo = 100;
+                result.data = 0;
                 // Clearing associated keeps a failed result from carrying a partial list.
-                m.associated = null;
+                result.associated = null;
             }
 
-            return m;
+            return result;
         }
 
         public async Task<OperResult<Transaction>> getTransaction(int trans)
         {
-            StringContent w;
-            OperResult<Transaction> m = new OperResult<Transaction>();
+            StringContent content;
+            OperResult<Transaction> result = new OperResult<Transaction>();
             // The id travels wrapped in a RequestParameter rather than as a bare number, so the
             // body is a JSON object.
             var request = new RequestParameter<int>(trans);
 
-            w = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+            content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Service/getTransaction"), w);
+                HttpResponseMessage response = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Service/getTransaction"), content);
 
-                if (respose.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode)
                 {
-                    var myJson = await respose.Content.ReadAsStringAsync();
-                    m = JsonConvert.DeserializeObject<OperResult<Transaction>>(myJson);
+                    var myJson = await response.Content.ReadAsStringAsync();
+                    result = JsonConvert.DeserializeObject<OperResult<Transaction>>(myJson);
                 }
             }
             catch (Exception ex)
             {
-                m.mensaje = ex.Message;
-                m.codigo = 100;
-                m.data = null;
+                result.mensaje = ex.Message;
+                result.codigo = 100;
+                result.data = null;
             }
 
-            return m;
+            return result;
         }
 
         public async Task<OperResult<bool>> UpdateTransaction<T>(T generic)
         {
-            StringContent w;
-            OperResult<bool> m = new OperResult<bool>();
+            StringContent content;
+            OperResult<bool> result = new OperResult<bool>();
 
-            w = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
+            content = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Service/updateTransaction"), w);
+                HttpResponseMessage response = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Service/updateTransaction"), content);
 
-                if (respose.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode)
                 {
-                    var myJson = await respose.Content.ReadAsStringAsync();
-                    m = JsonConvert.DeserializeObject<OperResult<bool>>(myJson);
+                    var myJson = await response.Content.ReadAsStringAsync();
+                    result = JsonConvert.DeserializeObject<OperResult<bool>>(myJson);
                     // After a successful status, data is forced to true whatever the server put
                     // there; codigo and mensaje still come from the server.
-                    m.data = true;
+                    result.data = true;
                 }
             }
             catch (Exception ex)
             {
-                m.mensaje = ex.Message;
-                m.codigo = 100;
-                m.data = false;
+                result.mensaje = ex.Message;
+                result.codigo = 100;
+                result.data = false;
             }
 
-            return m;
+            return result;
         }
 
         public async Task<OperResult<bool>> SendNotification<T>(T generic)
         {
-            StringContent w;
-            OperResult<bool> m = new OperResult<bool>();
+            StringContent content;
+            OperResult<bool> result = new OperResult<bool>();
 
-            w = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
+            content = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Common/pushNotification"), w);
+                HttpResponseMessage response = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Common/pushNotification"), content);
 
-                if (respose.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode)
                 {
                     // The body is read but ignored; success rests on the HTTP status alone and the
                     // message is fixed locally.
-                    await respose.Content.ReadAsStringAsync();
-                    m.mensaje = "Se envio notifcacion";
-                    m.codigo = 0;
-                    m.data = true;
+                    await response.Content.ReadAsStringAsync();
+                    result.mensaje = "Se envio notifcacion";
+                    result.codigo = 0;
+                    result.data = true;
                 }
             }
             catch (Exception ex)
             {
-                m.mensaje = ex.Message;
-                m.codigo = 100;
-                m.data = false;
+                result.mensaje = ex.Message;
+                result.codigo = 100;
+                result.data = false;
             }
 
-            return m;
+            return result;
         }
 
         public async Task<OperResult<bool>> SendSMS<T>(T generic)
         {
-            StringContent w;
-            OperResult<bool> m = new OperResult<bool>();
+            StringContent content;
+            OperResult<bool> result = new OperResult<bool>();
 
-            w = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
+            content = new StringContent(JsonConvert.SerializeObject(generic), Encoding.UTF8, "application/json");
 
             try
             {
-                HttpResponseMessage respose = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Common/sendSMS"), w);
+                HttpResponseMessage response = await this.GetCustomHttpClient().PostAsync(ApiAddress.Resolve("https://api.services.example/prod/Common/sendSMS"), content);
 
-                if (respose.IsSuccessStatusCode)
+                if (response.IsSuccessStatusCode)
                 {
                     // As with notifications, only the status decides success and the reply body is
                     // discarded.
-                    await respose.Content.ReadAsStringAsync();
-                    m.mensaje = "Se envio notifcacion";
-                    m.codigo = 0;
-                    m.data = true;
+                    await response.Content.ReadAsStringAsync();
+                    result.mensaje = "Se envio notifcacion";
+                    result.codigo = 0;
+                    result.data = true;
                 }
             }
             catch (Exception ex)
             {
-                m.mensaje = ex.Message;
-                m.codigo = 100;
-                m.data = false;
+                result.mensaje = ex.Message;
+                result.codigo = 100;
+                result.data = false;
             }
 
-            return m;
+            return result;
         }
 
         /// <summary>
@@ -208,16 +208,16 @@ namespace MeldeTia
         /// </summary>
         public HttpClient GetCustomHttpClient()
         {
-            var config = new HttpClientHandler();
-            var response = new HttpClient(config);
+            var handler = new HttpClientHandler();
+            var client = new HttpClient(handler);
             // Responses larger than 256,000 bytes fail while buffering, which lands in the
             // callers' catch as code 100.
-            response.MaxResponseContentBufferSize = 256000;
+            client.MaxResponseContentBufferSize = 256000;
             // A request still pending after 60 seconds is cancelled and likewise reported as code
             // 100.
-            response.Timeout = TimeSpan.FromSeconds(60);
+            client.Timeout = TimeSpan.FromSeconds(60);
 
-            return response;
+            return client;
         }
     }
 }
