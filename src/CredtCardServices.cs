@@ -13,7 +13,7 @@ namespace MeldeTia
     {
         public async Task<OperResult<List<CreditCard>>> GetAllCreditCards(int customId, int status)
         {
-            var _rusult = new OperResult<List<CreditCard>>();
+            var _result = new OperResult<List<CreditCard>>();
 
             try
             {
@@ -28,7 +28,7 @@ namespace MeldeTia
                     // If the body deserializes to null, the caller receives null instead of a
                     // result object; a non-success status skips this and returns the empty default
                     // result.
-                    _rusult = JsonConvert.DeserializeObject<OperResult<List<CreditCard>>>(content);
+                    _result = JsonConvert.DeserializeObject<OperResult<List<CreditCard>>>(content);
                 }
 
             }
@@ -36,12 +36,12 @@ namespace MeldeTia
             {
                 // Any failure, including a network error or bad JSON, is reported as code 100 with
                 // the exception message instead of being thrown.
-                _rusult.mensaje = ex.Message;
-                _rusult.codigo = 100;
-                _rusult.data = null;
+                _result.mensaje = ex.Message;
+                _result.codigo = 100;
+                _result.data = null;
             }
 
-            return _rusult;
+            return _result;
         }
 
 
@@ -49,7 +49,7 @@ namespace MeldeTia
 
         public async Task<OperResult<bool>> RegisterCard(CreditCard card)
         {
-            var _rusult = new OperResult<bool>();
+            var _result = new OperResult<bool>();
 
             // Serialization runs outside the try, so a failure here propagates to the caller
             // instead of becoming a code 100 result.
@@ -65,23 +65,23 @@ namespace MeldeTia
                 {
                     var result = await response.Content.ReadAsStringAsync();
 
-                    _rusult = JsonConvert.DeserializeObject<OperResult<bool>>(result);
-                    _rusult.data = true;
+                    _result = JsonConvert.DeserializeObject<OperResult<bool>>(result);
+                    _result.data = true;
                 }
             }
             catch (Exception ex)
             {
-                _rusult.mensaje = ex.Message;
-                _rusult.codigo = 100;
-                _rusult.data = false;
+                _result.mensaje = ex.Message;
+                _result.codigo = 100;
+                _result.data = false;
             }
 
-            return _rusult;
+            return _result;
         }
 
         public async Task<OperResult<bool>> UpdaterCard<T>(T generic)
         {
-            var _rusult = new OperResult<bool>();
+            var _result = new OperResult<bool>();
 
             var json = JsonConvert.SerializeObject(generic);
             var content = new StringContent(json, Encoding.UTF8, "application/json");
@@ -96,20 +96,20 @@ namespace MeldeTia
                     var result = await response.Content.ReadAsStringAsync();
 
                     // The server's codigo and mensaje are kept, but data is overwritten with true
-                    // on line 95 whatever the body said.
-                    _rusult = JsonConvert.DeserializeObject<OperResult<bool>>(result);
-                    _rusult.data = true;
+                    // just below, whatever the body said.
+                    _result = JsonConvert.DeserializeObject<OperResult<bool>>(result);
+                    _result.data = true;
                 }
 
             }
             catch (Exception ex)
             {
-                _rusult.mensaje = ex.Message;
-                _rusult.codigo = 100;
-                _rusult.data = false;
+                _result.mensaje = ex.Message;
+                _result.codigo = 100;
+                _result.data = false;
             }
 
-            return _rusult;
+            return _result;
         }
 
 
