@@ -119,7 +119,7 @@ namespace MeldeTia
 		}
 
 		List<CreditCard> source_ListCards;
-		public const string Source_ListCardshPropertyName = "Source_ListCards";
+		public const string Source_ListCardsPropertyName = "Source_ListCards";
 		public List<CreditCard> Source_ListCards
 		{
 			set
@@ -157,7 +157,7 @@ namespace MeldeTia
                 var resultCreditCards = await _creditCardsServices.GetAllCreditCards(Look.Globals.IDCUSTOMER, 0);
 
                 Source_ListCards = resultCreditCards.data;
-                OnPropertyChanged(Source_ListCardshPropertyName);
+                OnPropertyChanged(Source_ListCardsPropertyName);
 
                 // Each reset must be followed by its OnPropertyChanged call. Without it the
                 // entries keep showing the old text.
@@ -265,7 +265,7 @@ namespace MeldeTia
             var resultCreditCards = await _creditCardsServices.GetAllCreditCards(Look.Globals.IDCUSTOMER, 0);
 
             Source_ListCards = resultCreditCards.data;
-            OnPropertyChanged(Source_ListCardshPropertyName);
+            OnPropertyChanged(Source_ListCardsPropertyName);
 
             Look.Dialogs.HideLoading();
 		}

@@ -136,7 +136,7 @@ namespace MeldeTia
         /// The binding matches on the string value, not on the constant's name, so the value must
         /// equal the property name.
         /// </summary>
-        public const string Source_ListCardshPropertyName = "Source_ListCards";
+        public const string Source_ListCardsPropertyName = "Source_ListCards";
 
         private Command command_ServiceRequest;
         public Command Command_ServiceRequest
@@ -260,7 +260,7 @@ namespace MeldeTia
 
                 OperResult<List<CreditCard>> operResult = await _creditCardsServices.GetAllCreditCards(Look.Globals.IDCUSTOMER, 0);
                 Source_ListCards = operResult.data;
-                OnPropertyChanged(Source_ListCardshPropertyName);
+                OnPropertyChanged(Source_ListCardsPropertyName);
 
                 // Clears the card form so a reopened screen starts empty.
                 Text_UNameCard = Text_NumberCard = Text_ExYear = Text_ExMonth = Text_Cvvt = "";
@@ -322,7 +322,7 @@ namespace MeldeTia
 
                 OperResult<List<CreditCard>> operResult = await _creditCardsServices.GetAllCreditCards(Look.Globals.IDCUSTOMER, 0);
                 Source_ListCards = operResult.data;
-                OnPropertyChanged(Source_ListCardshPropertyName);
+                OnPropertyChanged(Source_ListCardsPropertyName);
 
                 Text_UNameCard = Text_NumberCard = Text_ExYear = Text_ExMonth = Text_Cvvt = "";
                 OnPropertyChanged(Text_UNameCardPropertyName); OnPropertyChanged(Text_NumberCardPropertyName);
@@ -416,7 +416,7 @@ namespace MeldeTia
 
                         // expDate puts the year before the month: year "27" and month "08" give
                         // "27/08".
-                        CreditCard TempTCredit = new CreditCard()
+                        CreditCard newCard = new CreditCard()
                         {
                             customId = Look.Globals.IDCUSTOMER,
                             cardNum = text_NumberCard,
@@ -425,7 +425,7 @@ namespace MeldeTia
                             type = typeCard
                         };
 
-                        operResult = await _creditCardsServices.RegisterCard(TempTCredit);
+                        operResult = await _creditCardsServices.RegisterCard(newCard);
 
                         // codigo 0 means the card was registered. Any other code shows the
                         // server's mensaje.
@@ -473,7 +473,7 @@ namespace MeldeTia
 
             OperResult<List<CreditCard>> _lists = await _creditCardsServices.GetAllCreditCards(Look.Globals.IDCUSTOMER, 0);
             Source_ListCards = _lists.data;
-            OnPropertyChanged(Source_ListCardshPropertyName);
+            OnPropertyChanged(Source_ListCardsPropertyName);
 
             Look.Dialogs.HideLoading();         // Hide the Global Dialogs
         }
@@ -485,12 +485,12 @@ namespace MeldeTia
                 // runs.
                 if(_salonServicesSelected != null)
                 {
-                    await RequestTransacctionSalonServices();
+                    await RequestTransactionSalonServices();
                 }
 
                 if(_categServicesSelected != null)
                 {
-                    await RequestTransacctionCategServices();
+                    await RequestTransactionCategServices();
                 }
             }
             catch (Exception)
@@ -499,7 +499,7 @@ namespace MeldeTia
             }
         }
 
-        public async Task RequestTransacctionSalonServices()
+        public async Task RequestTransactionSalonServices()
         {
             try
             {
@@ -648,7 +648,7 @@ namespace MeldeTia
             }
         }
 
-        public async Task RequestTransacctionCategServices()
+        public async Task RequestTransactionCategServices()
         {
             try
             {
@@ -758,7 +758,7 @@ namespace MeldeTia
                                     {
                                         repet = false;
 
-                                        await secondSerachFrelancers(transaction);
+                                        await secondSearchFreelancers(transaction);
                                     }
                                 }
                             });
@@ -783,7 +783,7 @@ namespace MeldeTia
         /// associates for the same transaction and polls again, then closes the transaction with
         /// status 7 if still unanswered.
         /// </summary>
-        public async Task secondSerachFrelancers(TransAssciates transaction)
+        public async Task secondSearchFreelancers(TransAssciates transaction)
         {
             var othersRequest = new
             {
