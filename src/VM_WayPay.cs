@@ -209,8 +209,7 @@ namespace MeldeTia
 				}
                 else
                 { 
-					CreditCardUtil cCardUtil = new CreditCardUtil ();
-					string type = cCardUtil.GetCardType (Text_NumberCard);
+					string type = creditCardUtil.GetCardType (Text_NumberCard);
 
 					// expDate is year first, then month. For example, "27" and "08" give "27/08".
 					CreditCard paramsCreditcard = new CreditCard {

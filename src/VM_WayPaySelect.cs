@@ -401,18 +401,16 @@ namespace MeldeTia
                 Look.Dialogs.ShowLoading();
 
                 CreditCardUtil util = new CreditCardUtil();
-                bool r;
 
                 // All five fields must be non-empty before the number is checked; a blank-space
                 // entry still counts as filled.
                 if (!String.IsNullOrEmpty(text_UNameCard) && !String.IsNullOrEmpty(text_NumberCard) && !String.IsNullOrEmpty(text_ExYear) && !String.IsNullOrEmpty(text_ExMonth) && !String.IsNullOrEmpty(text_Cvvt))
                 {
-                    r = util.isValidCard(text_NumberCard);
                     OperResult<bool> operResult = null;
 
-                    if (r)
+                    if (util.isValidCard(text_NumberCard))
                     {
-                        var typeCard = new CreditCardUtil().GetCardType(text_NumberCard);
+                        var typeCard = util.GetCardType(text_NumberCard);
 
                         // expDate puts the year before the month: year "27" and month "08" give
                         // "27/08".
@@ -715,7 +713,7 @@ namespace MeldeTia
                                 message = "Esta es una notificacion de prueba",
                                 idTransaction = transaction.data
                             };
-                            var response = await _transactionServices.SendNotification(notification);
+                            await _transactionServices.SendNotification(notification);
                         }
 
                         // The wait scales with how many associates were notified: 4 associates
