@@ -69,17 +69,17 @@ namespace MeldeTia {
 		/// </summary>
 		public bool isValidCard(string tarjeta) {
 			int suma = 0;
-			bool ali = true;
+			bool oddPosition = true;
 			// Walks from the rightmost digit; every second digit is doubled, and results over 9
 			// have 9 subtracted, e.g. 7 gives 14, then 5.
 			for (int i = tarjeta.Length - 1; i >= 0; i--) {
-				if (!ali) {
+				if (!oddPosition) {
 					int n = ((tarjeta [i] - 48) << 1);
 					suma += (n >= 10) ? n - 9 : n;
 				} else {
 					suma += tarjeta [i] - 48;
 				}
-				ali = !ali;
+				oddPosition = !oddPosition;
 			}
 			// An empty string sums to 0 and so counts as valid.
 			return suma % 10 == 0;

@@ -57,14 +57,14 @@ namespace MeldeTia
                 Lbl_Question.BindingContextChanged += (sender, e) =>
                 {
                     OnBindingContextChanged();
-                    dynamic t = this.BindingContext;
+                    dynamic card = this.BindingContext;
 
-                    if (t != null)
+                    if (card != null)
                     {
                         // Requires cardNum to be at least four characters; a shorter value makes
                         // Substring throw. For example, a cardNum of "5500000000000004" yields
                         // "0004".
-                        string cardNum = t.cardNum.Substring(t.cardNum.Length - 4);
+                        string cardNum = card.cardNum.Substring(card.cardNum.Length - 4);
 
 
 
@@ -102,12 +102,12 @@ namespace MeldeTia
                 Img_Delete.BindingContextChanged += (sender, e) =>
                 {
                     OnBindingContextChanged();
-                    dynamic t = this.BindingContext;
-                    if (t != null)
+                    dynamic card = this.BindingContext;
+                    if (card != null)
                     {                        
                         // Dynamic access: a bound item without cardId fails at run time, not
                         // compile time.
-                        idCreditCard =t.cardId;
+                        idCreditCard =card.cardId;
                     }
 
                 };
