@@ -42,7 +42,7 @@ namespace MeldeTia
         /// Resolves to true when the user picks "Intentar" to retry, false on "Cancelar"; the text
         /// differs by platform.
         /// </summary>
-        public async Task<bool> DisplayMessageHasntLoction()
+        public async Task<bool> DisplayMessageHasntLocation()
         {
             if(Look.Config.IsDroid)
             {

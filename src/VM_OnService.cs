@@ -228,7 +228,7 @@ namespace MeldeTia
     			this.Text_ETC = "15 minutos";
     			this.OnPropertyChanged(Text_ETCPropertyName);
     		}
-    		catch (Exception exce)
+    		catch (Exception ex)
     		{
 
     		}
@@ -243,11 +243,11 @@ namespace MeldeTia
     		{
     			
     		}
-    		catch (Exception exce)
+    		catch (Exception ex)
     		{
     			// Errors in the cancel action are shown as an alert carrying the exception message
     			// instead of escaping the command's async lambda.
-    			await Dialogs.AlertAsync("Exception", exce.Message);
+    			await Dialogs.AlertAsync("Exception", ex.Message);
     		}
     	}
 
@@ -257,9 +257,9 @@ namespace MeldeTia
     		{
     			
     		}
-    		catch (Exception exce)
+    		catch (Exception ex)
     		{
-    			await Dialogs.AlertAsync("Exception", exce.Message);
+    			await Dialogs.AlertAsync("Exception", ex.Message);
     		}
     	}
 
