@@ -15,12 +15,12 @@ namespace MeldeTia
             Children.Add(new Page_Account()
             {
                 Title = "Personal",
-                Icon = (FileImageSource )"ico_meldetia_tab_person.png",
+                Icon = "ico_meldetia_tab_person.png",
             });
             Children.Add(new Page_WayPay()
             {
                 Title = "Pago",
-                Icon = (FileImageSource)"ico_meldetia_tab_paycard.png",
+                Icon = "ico_meldetia_tab_paycard.png",
             });
            
         }
