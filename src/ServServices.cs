@@ -17,8 +17,7 @@ namespace MeldeTia
 			try {
 				var uri = new Uri(ApiAddress.Resolve(string.Format("{0}?customId={1}", "https://services.example/prod/Service/history", idCustom)));
 
-				HttpResponseMessage response;
-				response = await GetCustomHttpClient().GetAsync(uri);
+				HttpResponseMessage response = await GetCustomHttpClient().GetAsync(uri);
 
 				// A non-success status is not an error here: the fresh result is returned
 				// unchanged, with no message or code set.
@@ -46,8 +45,7 @@ namespace MeldeTia
 				// This one calls the dev path while the other two call prod.
 				var uri = new Uri(ApiAddress.Resolve(string.Format("{0}?idAssociated={1}", "https://services.example/dev/Service/historyAssociated", idAssociated)));
 
-				HttpResponseMessage response;
-				response = await GetCustomHttpClient().GetAsync(uri);
+				HttpResponseMessage response = await GetCustomHttpClient().GetAsync(uri);
 
 				if (response.IsSuccessStatusCode) {
 					var resStr = await response.Content.ReadAsStringAsync();
@@ -68,8 +66,7 @@ namespace MeldeTia
 			try {
 				var uri = new Uri(ApiAddress.Resolve(string.Format("{0}?idSalon={1}", "https://services.example/prod/Service/historySalon", idSalon)));
 
-				HttpResponseMessage response;
-				response = await GetCustomHttpClient().GetAsync(uri);
+				HttpResponseMessage response = await GetCustomHttpClient().GetAsync(uri);
 
 				if (response.IsSuccessStatusCode) {
 					var resStr = await response.Content.ReadAsStringAsync();
