@@ -22,7 +22,7 @@ namespace MeldeTia
             // page.
             NavigationPage.SetHasNavigationBar(this, false);
 
-            Image img1 = new Image
+            Image img_background = new Image
             {
                 Source = ImageSource.FromResource("MeldeTia.Screens.screen_main.png"),
                 Aspect = Aspect.AspectFill,
@@ -33,7 +33,7 @@ namespace MeldeTia
             // The background image is added to the RelativeLayout first, so it sits underneath. It
             // is stretched to the parent's full width and height with AspectFill, so it fills the
             // screen and crops any overflow rather than leaving bars.
-            mainRL.Children.Add(img1,
+            mainRL.Children.Add(img_background,
                 Constraint.Constant(0),
                 Constraint.Constant(0),
                 Constraint.RelativeToParent((Parent) => { return Parent.Width; }),

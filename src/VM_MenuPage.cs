@@ -108,7 +108,7 @@ namespace MeldeTia
 
             if (answer)
             {
-                var opera = await _associatedServices.UpdateAssociates(new
+                var result = await _associatedServices.UpdateAssociates(new
                 {
                     hashInvited = "0",
                     idAssociates = Look.Globals.IDASSOCIATED,
@@ -116,7 +116,7 @@ namespace MeldeTia
 
                 // The session ends only when the update reports success. When data is false, the
                 // user stays on the menu.
-                if (opera.data)
+                if (result.data)
                 {
                     // Replacing MainPage instead of pushing drops the whole menu stack, so back
                     // cannot return to it.
